@@ -1,0 +1,38 @@
+/// <summary>
+/// Flat dark damage template with weight 50; it may appear more than once on one item.
+/// </summary>
+public class AttTemplate_Dark_damage:EquipmentAttTemplate
+{
+	public AttTemplate_Dark_damage()
+	{
+		this.Weight = 50;
+		this.IsMandatoryAtt = false;
+		this.Type = EquipmentAtt.EquipmentAttType.Dark_damage;
+		this.CanRepeat = true;
+		this._supportEquipment = (global::Equipment.EquipmentType)2032;
+	}
+	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
+	{
+		equipmentAtt._attFullDesc = this.GeneratorFullDesc("Equip_attr_full_Dark_damage", "+" + this.ToString1(equipmentAtt._value), EquipmentAttTemplate.AttrColorType.Magic);
+	}
+	public override EquipmentAtt Generator(int equipmentLevel, int star, global::Equipment.EquipmentType equipmentType, global::Equipment.EquipmentQuality quality)
+	{
+		float num = this.GeneratorDamageValue(equipmentLevel, true);
+		// The multiplier is 0.5 + (star - 1 + 2 * quality) * 0.1. For example, star 1 with quality
+		// 0 gives 0.5, and star 3 with quality 2 gives 1.1.
+		num *= 0.5f + (float)(star - 1 + (int)quality * 2) * 0.1f;
+		return new EquipmentAtt
+		{
+			_type = this.Type,
+			_value = num
+		};
+	}
+	public override void CalculationBasicAttribute(global::CharAttribute charAttribute, EquipmentAtt att, float forgeRatio)
+	{
+		charAttribute.Dark_damage += att._value;
+	}
+	public override float GetGs(EquipmentAtt equipmentAtt, int level)
+	{
+		return equipmentAtt._value * 1f;
+	}
+}

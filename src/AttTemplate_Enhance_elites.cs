@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Bonus against elites, weight 1, so it is very rare among weapon stats.
+/// </summary>
+public class AttTemplate_Enhance_elites : EquipmentAttTemplate
+{
+    public AttTemplate_Enhance_elites()
+    {
+        Weight = 1;
+        IsMandatoryAtt = false;
+        Type = EquipmentAtt.EquipmentAttType.Enhance_elites;
+        CanRepeat = false;
+        _supportEquipment = Equipment.EquipmentType.SubWeapon | Equipment.EquipmentType.InitiativeWeapon | Equipment.EquipmentType.TwoHandedWeapon | Equipment.EquipmentType.SubWeapon_Lc | Equipment.EquipmentType.TwoHandedWeapon_Lc | Equipment.EquipmentType.TwoHandedWeapon_Nc;
+    }
+
+
+
+    public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
+    {
+        // Uses the Enhance colour, unlike the Magic colour of the basic stats.
+        equipmentAtt._attFullDesc = GeneratorFullDesc("Equip_attr_full_Enhance_elites",ToString1(equipmentAtt._value)+"%",AttrColorType.Enhance);
+    }
+
+
+    public override EquipmentAtt Generator(int equipmentLevel,int star,Equipment.EquipmentType equipmentType,Equipment.EquipmentQuality quality)
+    {
+        // Level only; the 50 passed to GeneratorValue is the largest among the enhance stats.
+        return new EquipmentAtt(){_type = Type,_value = GeneratorValue(equipmentLevel,1,50,true)};
+    }
+
+    public override void CalculationBasicAttribute(CharAttribute charAttribute, EquipmentAtt att,float forgeRatio)
+    {
+        charAttribute.Enhance_elites += att._value;
+    }
+
+    public override float GetGs(EquipmentAtt equipmentAtt, int level)
+    {
+        // Score weights one percent as 100, matching the other enhance stats.
+        return equipmentAtt._value * 100.0f;
+    }
+}

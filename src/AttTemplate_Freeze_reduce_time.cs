@@ -1,0 +1,37 @@
+public class AttTemplate_Freeze_reduce_time : EquipmentAttTemplate
+{
+    public AttTemplate_Freeze_reduce_time()
+    {
+        Weight = 100;
+        IsMandatoryAtt = false;
+        Type = EquipmentAtt.EquipmentAttType.Freeze_reduce_time;
+        CanRepeat = true;
+        // Every slot except weapons may carry this bonus.
+        _supportEquipment = Equipment.EquipmentType.All & ~(Equipment.EquipmentType.Weapon);
+    }
+    public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
+    {
+        equipmentAtt._attFullDesc = GeneratorFullDesc("Equip_attr_full_Freeze_reduce_time", ToString1(equipmentAtt._value) + "%", EquipmentAttTemplate.AttrColorType.Magic);
+    }
+
+    public override EquipmentAtt Generator(int equipmentLevel, int star, Equipment.EquipmentType equipmentType, Equipment.EquipmentQuality quality)
+    {
+        return new EquipmentAtt()
+        {
+            _type = Type,
+            _value = GeneratorValue(equipmentLevel, 10, 40, true)
+        };
+    }
+
+    public override void CalculationBasicAttribute(CharAttribute charAttribute, EquipmentAtt att, float forgeRatio)
+    {
+        // Accumulates so that repeated copies stack on the character.
+        charAttribute.Freeze_reduce_time += att._value;
+    }
+
+    public override float GetGs(EquipmentAtt equipmentAtt, int level)
+    {
+        // Weighted at 10 per point, the highest of the reduce-time bonuses: 40 gives 400.
+        return equipmentAtt._value * 10;
+    }
+}
