@@ -117,7 +117,7 @@ public class BagControl : MonoBehaviour
 	/// otherwise take the first empty slot. A load_or_change of true means the item is placed
 	/// without writing it to the save.
 	/// </summary>
-	public bool AddItem(ItemBase itemBase, int pos, bool load_or_change)
+	public bool AddItem(ItemBase itemBase, int pos = -1, bool load_or_change = false)
 	{
 		// 9 * 5 * 7 = 315 slots. When the bag is full this refuses, even when the item could still
 		// stack onto an existing one.

@@ -79,7 +79,7 @@ public class BattleAwardControl : MonoBehaviour {
 		    MapEffectControl.Instance.MapGetExp(exp);
             foreach (CharControl hero in DataControl.Instance._heros)
 			{
-				if (hero._charIdentity == CharControl.CharIdentity.PLAYER)
+				if (hero._charIdentity == CharControl.eCharIdentity.Hero)
 				{
 			    	if (hero.IsDead())
 					    continue;

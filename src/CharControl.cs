@@ -23,10 +23,13 @@ public class CharControl : MonoBehaviour {
 	public enum eCharIdentity
 	{
 		Hero,
+		Player = Hero,
 		Player_summon,
+		Player_summon_wall = Player_summon,
 		
 		Enemy = 10,
 		Enemy_summon = 11,
+		Enemy_summon_wall = Enemy_summon,
 		Elites = 12,
 		Boss = 13,
 		//item

@@ -40,6 +40,7 @@ public class ConsumeItem : ItemBase
 		GemRed3 = 208,	GemGreen3 = 209,	GemYellow3 = 210,	GemPurple3 = 211,
 		GemRed4 = 212,	GemGreen4 = 213,	GemYellow4 = 214,	GemPurple4 = 215,
 		GemRed5 = 216,	GemGreen5 = 217,	GemYellow5 = 218,	GemPurple5 = 219,
+		LianJingHongYu = GemRed1,	JinGangSuiPian = GemPurple5,	// first and last gem, old names
 		/// <summary>
 		/// Gem values go 200 to 219, four colours per tier across five tiers; GemEnd is the
 		/// exclusive upper bound.

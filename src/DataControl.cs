@@ -958,7 +958,7 @@ public class DataControl : MonoBehaviour {
 		HuFuManager.Instance.RefreshHuFuState();
 	}
 
-	public void SaveHuFu(float delay)
+	public void SaveHuFu(float delay = 0f)
 	{
 		StartCoroutine(SaveHuFuAsyc(delay));
 	}
@@ -1249,7 +1249,7 @@ public class DataControl : MonoBehaviour {
 	/// The level/exp/vitals record is always written. The unlock/position/skill record is written
 	/// only when only_exp is false, so frequent exp saves avoid rebuilding skill data.
 	/// </summary>
-	public void SaveHeroState(int i, bool only_exp)
+	public void SaveHeroState(int i, bool only_exp = false)
 	{
 		string charstate = "hero" + i;
 		CharState state = _heros[i]._charState;

@@ -40,6 +40,10 @@ public class Equipment : ItemBase
 		Weapon_Gun		=1<<10,
 		Guard_Weapon	=1<<11,
 		Guard_Misc		=1<<12,
+		// Another slot scheme's names (AttTemplate files, BagControl): the same slot or the weapon kinds, else a bit of its own.
+		Boots			=Foot,	Amulet	=Neck,	Weapon_Spear	=Weapon_Pike,	Weapon_Dagger	=Weapon_Sword,
+		InitiativeWeapon=Weapon,	SubWeapon	=Weapon,	SubWeapon_Lc	=Weapon,	TwoHandedWeapon	=Weapon,	TwoHandedWeapon_Lc	=Weapon,	TwoHandedWeapon_Nc	=Weapon,
+		Gloves			=1<<13,	Bracelet	=1<<14,	Orbs	=1<<15,	Offhand1	=1<<16,	Offhand2	=1<<17,	Offhand3	=1<<18,
 
 		/// <summary>
 		/// Any single weapon kind ANDed with Weapon_Phy or Weapon is non-zero, which is how weapon

@@ -692,7 +692,7 @@ public class EquipmentGenerator
 		return result;
 	}
 
-	public int GeneratorGambleStar(bool gold_or_diamond)
+	public int GeneratorGambleStar(bool gold_or_diamond = false)
 	{
 		float[] array = new float[5]
 		{

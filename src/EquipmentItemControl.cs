@@ -16,6 +16,7 @@ public class EquipmentItemControl : MonoBehaviour {
 	public enum EquipmentItemShowType
 	{
 		None,           // empty
+		Info = None,    // read-only view (close only), as None
 		Sell,           // used in bag
 		Buy,            // used in bag
 		Select,         // used in hero/guard

@@ -115,6 +115,11 @@ public class HuFuManager : MonoBehaviour
 		_curshowing_hufu_index = Mathf.Min(_curshowing_hufu_index, this._hufu_states.Length-1);
 		_hufu_states[_curshowing_hufu_index].OnClicked();
 	}
+	// The equipped slot the single-charm dialog shows, where ShowPreHuFu/ShowNextHuFu start; closing resets it.
+	public void ShowHuFuListToFront(bool toFront, int index)
+	{
+		_curshowing_hufu_index = toFront ? index : 0;
+	}
 
 	public bool HasValidHuFuSlot()
 	{

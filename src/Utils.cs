@@ -75,6 +75,7 @@ public enum eBattleChestType
 public enum eMapType
 {
 	NormalMaps,     //普通地城
+	Normal = NormalMaps,
 	HongLian,       //绯莲地城
     HanBing         //寒冰地城
 }
