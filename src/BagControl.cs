@@ -183,6 +183,11 @@ public class BagControl : MonoBehaviour
 			// 2.
 			vector = new Vector2((float)(pos / _slot_width_count), (float)(pos % _slot_width_count));
 		}
+		if (_items.ContainsKey(vector))
+		{
+			Utils.Instance.ShowTip(Localization.Get("tip_equip_repeat"), 0f);
+			return false;
+		}
 		GameObject obj = UnityEngine.Object.Instantiate(_item_obj);
 		BagItemControl component = obj.GetComponent<BagItemControl>();
 		component.Setup(itemBase, EquipmentItemControl.EquipmentItemShowType.Sell);
@@ -191,13 +196,6 @@ public class BagControl : MonoBehaviour
 		// moves _item_parent up.
 		obj.transform.localPosition = new Vector3(50f - 100 * _slot_width_count / 2 + vector.y * 100f, 100 * _slot_height_count / 2 - vector.x * 100f, 0f);
 		obj.transform.localScale = Vector3.one;
-		// This check runs after the view object is created, so an occupied slot leaves that object
-		// behind in the scene while the item is not added.
-		if (_items.ContainsKey(vector))
-		{
-			Utils.Instance.ShowTip(Localization.Get("tip_equip_repeat"), 0f);
-			return false;
-		}
 		_items.Add(vector, component);
 		if (!load_or_change)
 		{

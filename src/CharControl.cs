@@ -870,9 +870,7 @@ public class CharControl : MonoBehaviour {
 			_charAttribute.Life += (_charAttribute.Life * _charAttribute.Life_percent/100);
 			_charAttribute.Life_percent = 0;
 		}
-		// This guard tests Mana itself instead of Mana_percent, unlike the other percentage
-		// blocks.
-		if(_charAttribute.Mana > 0)
+		if(_charAttribute.Mana_percent > 0)
 		{
 			_charAttribute.Mana += (_charAttribute.Mana * _charAttribute.Mana_percent/100);
 			_charAttribute.Mana_percent = 0;

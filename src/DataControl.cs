@@ -1478,9 +1478,8 @@ public class DataControl : MonoBehaviour {
 		{
 			return Localization.Get("ui_unused");
 		}
-		// The stored map index is zero-based, so index 0 appears as map 1. A missing key defaults
-		// to 1, which appears as 2.
-		string content = Localization.Get("ui_under") + (ReadInt("slot_" + index + "_last_map_index", 1, false) + 1) + Localization.Get("ui_under_end");
+		// The stored map index is zero-based, so index 0 appears as map 1.
+		string content = Localization.Get("ui_under") + (ReadInt("slot_" + index + "_last_map_index", 0, false) + 1) + Localization.Get("ui_under_end");
 		return content;
 	}
 

@@ -68,9 +68,7 @@ public class HuFuManager : MonoBehaviour
 				case HuFu.HuFuType.MoFaGuoZhi:
 					foreach (CharControl hero in DataControl.Instance._heros)
 					{
-						// Mana is refilled to the Life value, the same amount the heal case uses
-						// for HP.
-						hero.SetMp(hero._charAttribute.Life);
+						hero.SetMp(hero._charAttribute.Mana);
 					}
 					SoundManager.Instance.PlaySound("sound_eff_impact_heal");
 					break;

@@ -216,9 +216,8 @@ public class ItemDropControl : MonoBehaviour
 	
 	IEnumerator ShowEffect(float delay, int hufupos= -1, bool hufubag= false)
 	{
-		// _hufupos still holds the previous slot here, since it is set only after the wait; so the
-		// 1 s wait applies only when a slot was set before.
-		if (_hufupos >= 0 && delay > 0)
+		// A talisman going to a slot waits 1 s.
+		if (hufupos >= 0 && delay > 0)
 		{
 			yield return new WaitForSeconds( 1f );
 		}
