@@ -116,6 +116,8 @@ public class GlobalUtils {
 
     static void Share(bool fromTitleScene)
     {
+        if (CanGetDiamondByShare())
+            CheckTimeByServer(fromTitleScene);
     }
 
     public static void ShareToWechat(bool fromTitleScene)

@@ -235,6 +235,7 @@ public class OptionControl : MonoBehaviour
 
 	public void OnTouchOptionWeixin()
 	{
+		GlobalUtils.ShareToWechat(false);
 	}
 
 	public void OnTouchOptionComment()
@@ -251,6 +252,7 @@ public class OptionControl : MonoBehaviour
 
 	public void RefreshShareRedDot()
 	{
+		_reddot.SetActive(GlobalUtils.CanGetDiamondByShare());
 	}
 
 	/// <summary>

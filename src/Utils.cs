@@ -628,6 +628,7 @@ public class Utils : MonoBehaviour
 
 	public void ShowAd()
 	{
+		ShowUnityAd();
 	}
 	void ShowUnityAd()
 	{
