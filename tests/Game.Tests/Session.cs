@@ -1,0 +1,45 @@
+// Runs the player as a test: the same host, scenes and commands as `dotnet run --project player`.
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Session
+{
+    public Session(string prefsFile = null)
+    {
+        Host.Start(prefsFile);
+    }
+
+    // Runs commands, one a line, as typed at the player.
+    public Session Do(string commands)
+    {
+        foreach (string line in commands.Split('\n'))
+        {
+            if (line.Trim().Length > 0)
+                Commands.Run(line.Trim());
+        }
+        return this;
+    }
+
+    // Title -> Play: the Game scene with the current save slot.
+    public Session Play()
+    {
+        return Do("click TitleControl OnClickPlay\nframes 40");
+    }
+
+    public T Get<T>(int n = 0) where T : Component
+    {
+        return (T)Commands.Find(typeof(T).Name + "#" + n);
+    }
+
+    public static int Pref(string key, int otherwise = -1) { return PlayerPrefs.GetInt(key, otherwise); }
+    public static string PrefText(string key) { return PlayerPrefs.GetString(key, null); }
+
+    // Nothing thrown inside the game loop.
+    public void Clean()
+    {
+        Assert.Empty(Engine.exceptions);
+    }
+}
