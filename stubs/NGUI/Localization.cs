@@ -2,12 +2,8 @@
 // no localization text is written here (it is the product's own text).
 public static class Localization
 {
+    // Kept for the whole run, as NGUI keeps it; the title scene sets it once.
     public static string language { get; set; } = "English";
-
-    static Localization()
-    {
-        UnityEngine.Engine.Resetting += () => language = "English";
-    }
 
     public static string Get(string key)
     {

@@ -78,8 +78,16 @@ namespace UnityEngine
             _endOfFrame = false;
             RunDestroys();
             _inFrame = false;
+            if (Application.isQuit)
+                Shutdown();
             Application.FinishPendingLoad();
             Input.EndFrame();
+        }
+
+        internal static void Shutdown()
+        {
+            UnloadScene();
+            PlayerPrefs.Save();
         }
 
         static void Each(string message)

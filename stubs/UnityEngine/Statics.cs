@@ -106,10 +106,13 @@ namespace UnityEngine
             Debug.Log("OpenURL " + url);
         }
 
+        // The app closes at the end of the frame: the scene is torn down (OnDisable, OnDestroy), then the prefs are
+        // written.
         public static void Quit()
         {
             isQuit = true;
-            PlayerPrefs.Save();
+            if (!Engine.InFrame)
+                Engine.Shutdown();
         }
 
         internal static void Reset()
