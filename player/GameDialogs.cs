@@ -228,7 +228,8 @@ public static class GameDialogs
         team._equipment_slots = new List<GameObject>();
         for (int i = 0; i < 8; i++)
         {
-            GameObject slot = Wiring.Child("Slot" + i, slots);
+            // Not "Slot<i>", the talisman slots' names: a click names the slot by its object.
+            GameObject slot = Wiring.Child("EquipSlot" + i, slots);
             Wiring.Make<UITexture>("Add", slot.transform).gameObject.SetActive(false);
             team._equipment_slots.Add(slot);
         }
@@ -402,7 +403,9 @@ public static class GameDialogs
         // joystick's base is shown or hidden by the control scheme.
         option._control = Utils.Instance._joy_stick.gameObject;
         option._joystick = Wiring.Make<CnControls.SimpleJoystick>("Joystick", Wiring.Child("JoystickBase", option._control.transform).transform);
-        option._joystick.gameObject.AddComponent<RectTransform>();
+        option._joystick.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(150, 150);
+        // Set up as scheme 1 (fixed), the one OptionControl starts with.
+        option._joystick.MoveBase = option._joystick.SnapsToFinger = false;
         option._control_choose_dlg = Hidden("_control_choose_dlg", option.transform);
         option._control_selections = new[] { Hidden("Control1", option._control_choose_dlg.transform), Hidden("Control2", option._control_choose_dlg.transform) };
         option._tutorial_dlg = Hidden("_tutorial_dlg", option.transform);
@@ -416,6 +419,8 @@ public static class GameDialogs
             menu._sel.SetActive(false);
             option._tutorial_menus[i] = menu;
         }
+        // The first page is the one showing when the dialog opens.
+        option._tutorial_menus[0].SetSelected(true);
         option._duihuan_dlg = Hidden("_duihuan_dlg", option.transform);
         option._duihuan_waiting = Hidden("_duihuan_waiting", option._duihuan_dlg.transform);
         option._duihuan_input = Wiring.Make<UIInput>("_duihuan_input", option._duihuan_dlg.transform);

@@ -286,6 +286,8 @@ public class OptionControl : MonoBehaviour
 		else
 			OnChangePowerSave();
 
+		OnChooseControl(DataControl.Instance.GetControlSetting(), true);
+
 		string channel = "1";
 
 		// The gift code button shows only for Chinese with channel "1".

@@ -52,7 +52,7 @@ public class PetManager : MonoBehaviour {
 	}
 	
 	//Set current pet
-	public void SetCurPet(int index, bool need_save = false){
+	public void SetCurPet(int index, bool need_save = true){
 		_cur_pet_index = index;
 
 		if(_cur_pet_index == -1){
