@@ -113,15 +113,14 @@ public class BufferManager
 	
 	public void RemoveBattleBuffer(string key)
 	{
-		// The tint is reset before the key is checked, so removing Stone or Chill turns the
-		// fighter white even when that effect is not held.
+		// Removing Stone or Chill gives back the other one's tint while it is held.
 		if (key == "BF_Stone")
 		{
-			_self.SetDrawColor(Color.white);
+			_self.SetDrawColor(_battleBuffer.ContainsKey("BF_Chill") ? new Color(0, 0.5f, 1) : Color.white);
 		}
 		else if (key == "BF_Chill")
 		{
-			_self.SetDrawColor(Color.white);
+			_self.SetDrawColor(_battleBuffer.ContainsKey("BF_Stone") ? new Color(0.25f, 0.25f, 0.25f) : Color.white);
 		}
 		if (_battleBuffer.ContainsKey(key))
 		{

@@ -830,7 +830,7 @@ public class MapControl : MonoBehaviour
 		{
 			if (icon != null)
 			{
-				icon.Setup(item, true);
+				icon.Setup(item, true, -1);
 			}
 		}
 		else
@@ -928,7 +928,7 @@ public class MapControl : MonoBehaviour
 		ItemDropControl icon = NewDropIcon(GetDropPos(from));
 		if (icon != null)
 		{
-			icon.Setup(bread, true);
+			icon.Setup(bread, true, -1);
 		}
 	}
 
@@ -943,7 +943,7 @@ public class MapControl : MonoBehaviour
 		ItemDropControl icon = NewDropIcon(GetDropPos(from));
 		if (icon != null)
 		{
-			icon.Setup(rune, true);
+			icon.Setup(rune, true, -1);
 		}
 	}
 
