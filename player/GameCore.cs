@@ -3,7 +3,8 @@
 //
 // The maps: 10 x 10 tiles of 100 units (one grid of one block), walls round the edge, a ladder up at tile (1,1)
 // where the player starts, a ladder down at tile (8,8) where the player arrives from below. Rows 2, 4, 6 and 8 and
-// column 1 are free to walk; the items stand on rows 3, 5 and 7 (see MakeNormalItems) and the altar at (8,1).
+// column 1 are free to walk; the items stand on rows 3, 5 and 7 (see MakeNormalItems) and the altar at (8,1); floor
+// 50 also has, at (7,8), the NPC that clears the game.
 // `key RightArrow 10` walks one tile.
 using System.Collections.Generic;
 using UnityEngine;
@@ -369,7 +370,11 @@ public static class GameCore
         Transform stars = Wiring.Child("Stars", drop.transform).transform;
         drop._pet_stars = new GameObject[3];
         for (int i = 0; i < 3; i++)
+        {
             drop._pet_stars[i] = Tex("Star" + i, stars).gameObject;
+            // Shown by Setup for pets only.
+            drop._pet_stars[i].SetActive(false);
+        }
         Label("Count", drop.transform);
         ItemDropPrefab = drop.gameObject;
 
@@ -548,6 +553,15 @@ public static class GameCore
         altar._core = Wiring.Child("_core", altar.transform);
         altar._core_draw = Tex("_core_draw", altar._core.transform).gameObject;
         altar._core_draw_unlocked = Tex("_core_draw_unlocked", altar._core.transform).gameObject;
+
+        // Floor 50, the last one here: (7,8), beside the arrival from the transport, an NPC whose talk clears the
+        // game into the next cycle.
+        if (index == 49)
+        {
+            MapNPCControl clear = Npc(root, "NpcClear", 7, 8, "n" + id + "6" + suffix);
+            clear._chats = Chats("npc_clear", 1);
+            clear.gameObject.AddComponent<MapEventControl>()._events = new EventItem[] { Event(eEventType.ClearAllStage, 0) };
+        }
     }
 
     // A dungeon floor: an enemy at (4,5); HanBing also has the NPC that offers to leave at (6,3).
