@@ -1,5 +1,6 @@
 // Runs the player as a test: the same host, scenes and commands as `dotnet run --project player`.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -7,8 +8,10 @@ using Xunit;
 
 public class Session
 {
-    public Session(string prefsFile = null)
+    // Each session is a fresh run of the player with the random rolls seeded, so that a test repeats.
+    public Session(string prefsFile = null, int seed = 1)
     {
+        UnityEngine.Random.seed = seed;
         Host.Start(prefsFile);
     }
 
@@ -36,6 +39,13 @@ public class Session
 
     public static int Pref(string key, int otherwise = -1) { return PlayerPrefs.GetInt(key, otherwise); }
     public static string PrefText(string key) { return PlayerPrefs.GetString(key, null); }
+
+    // The newest tip on the screen, or null.
+    public static string Tip()
+    {
+        List<Component> tips = Engine.FindComponents(typeof(TipControl));
+        return tips.Count == 0 ? null : ((TipControl)tips[tips.Count - 1])._tip.text;
+    }
 
     // Nothing thrown inside the game loop.
     public void Clean()
