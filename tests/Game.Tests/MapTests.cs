@@ -133,6 +133,23 @@ public class MapTests
         s.Clean();
     }
 
+    // Issue 4: a buff's countdown ends the buff, and its saved time with it.
+    [Fact]
+    public void ABuffWhoseTimeRunsOutEnds()
+    {
+        Session s = new Session();
+        PlayerPrefs.SetInt("slot_0_mapbuff_" + (int)eMapBuffType.Invisible, 4);
+        s.Play();
+        Assert.True(MapControl.Instance.IsPlayerInvisible());
+        Assert.Equal("0:03", s.Get<MapBuffControl>()._left_time_lb.text);
+        s.Do("frames 90");
+        Assert.False(MapBuffManager.Instance.HasBuff(eMapBuffType.Invisible));
+        Assert.False(MapControl.Instance.IsPlayerInvisible());
+        Assert.Equal(-1, Session.Pref("slot_0_mapbuff_" + (int)eMapBuffType.Invisible));
+        Assert.Empty(Engine.FindComponents(typeof(MapBuffControl)));
+        s.Clean();
+    }
+
     [Fact]
     public void ChestsDropTheirLootAndStayOpen()
     {
