@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIGrid: when repositionNow is set, the next Update or LateUpdate orders the active
+// Stand-in for NGUI's UIGrid: when repositionNow is set, the next LateUpdate orders the active
 // children by name and places them in cells of cellWidth x cellHeight, left to right, then top to bottom,
 // maxPerLine to a row (0: one row).
 using System.Collections.Generic;
@@ -10,12 +10,6 @@ public class UIGrid : UIWidgetContainer
     public float cellHeight = 200f;
     public int maxPerLine = 0;
     public bool repositionNow = false;
-
-    void Update()
-    {
-        if (repositionNow)
-            Reposition();
-    }
 
     void LateUpdate()
     {

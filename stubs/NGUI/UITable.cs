@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UITable: when repositionNow is set, the next Update or LateUpdate orders the active
+// Stand-in for NGUI's UITable: when repositionNow is set, the next LateUpdate orders the active
 // children by name and stacks them top to bottom in one column, each taking the height of its tallest widget.
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,12 +6,6 @@ using UnityEngine;
 public class UITable : UIWidgetContainer
 {
     public bool repositionNow = false;
-
-    void Update()
-    {
-        if (repositionNow)
-            Reposition();
-    }
 
     void LateUpdate()
     {

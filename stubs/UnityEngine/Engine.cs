@@ -313,12 +313,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(Coroutine c)
-        {
-            if (c != null)
-                c._done = true;
-        }
-
         // ---- Invoke
 
         internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate)
@@ -333,7 +327,7 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
-            _invokes.RemoveAll(i => i.target == target && (method == null || i.method == method));
+            _invokes.RemoveAll(i => i.target == target && i.method == method);
         }
 
         static void RunInvokes()
@@ -467,11 +461,8 @@ namespace UnityEngine
             return Engine.Start(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }

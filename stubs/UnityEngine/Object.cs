@@ -67,8 +67,6 @@ namespace UnityEngine
                 throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = original as GameObject;
             Component comp = original as Component;
-            if (go == null && comp == null)
-                return original; // assets (textures, clips) are shared, as they are immutable here
             GameObject src = go != null ? go : comp.gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject clone = Cloner.CloneTree(src, null, map);

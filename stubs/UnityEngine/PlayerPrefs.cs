@@ -27,8 +27,6 @@ namespace UnityEngine
                 string value = Unescape(parts[2]);
                 if (parts[1] == "int")
                     _values[parts[0]] = int.Parse(value, CultureInfo.InvariantCulture);
-                else if (parts[1] == "float")
-                    _values[parts[0]] = float.Parse(value, CultureInfo.InvariantCulture);
                 else
                     _values[parts[0]] = value;
             }
@@ -41,7 +39,7 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, object> kv in _values)
             {
-                string kind = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
+                string kind = kv.Value is int ? "int" : "string";
                 sb.Append(kv.Key).Append('\t').Append(kind).Append('\t')
                   .Append(Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))).Append('\n');
             }
@@ -76,12 +74,6 @@ namespace UnityEngine
             return _values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object v;
-            return _values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             object v;
@@ -89,7 +81,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { _values[key] = value; }
-        public static void SetFloat(string key, float value) { _values[key] = value; }
         public static void SetString(string key, string value) { _values[key] = value ?? string.Empty; }
 
         // Host hook: every key with its value, for the player's "prefs" command.

@@ -4,7 +4,7 @@
 // the exact end value, sends "oncomplete" to "oncompletetarget" (default: the target) and destroys itself.
 // ValueTo counts from "from" to "to" and sends "onupdate" to "onupdatetarget" every frame with the current
 // value, converted to the type of the receiving method's parameter (int methods get the rounded value).
-// "looptype" "pingPong" goes there and back forever, "loop" restarts forever; neither completes.
+// "looptype" "pingPong" goes there and back forever and never completes.
 // Easing: every EaseType runs as linear (start, end and timing are exact; the curve between is not).
 // A move (or scale) that starts stops a move (or scale) already running on the same object, so two never fight.
 using System;
@@ -17,24 +17,13 @@ public class iTween : MonoBehaviour
 {
     public enum EaseType
     {
-        easeInQuad, easeOutQuad, easeInOutQuad,
-        easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInQuart, easeOutQuart, easeInOutQuart,
-        easeInQuint, easeOutQuint, easeInOutQuint,
-        easeInSine, easeOutSine, easeInOutSine,
-        easeInExpo, easeOutExpo, easeInOutExpo,
-        easeInCirc, easeOutCirc, easeInOutCirc,
-        linear, spring,
-        easeInBounce, easeOutBounce, easeInOutBounce,
-        easeInBack, easeOutBack, easeInOutBack,
-        easeInElastic, easeOutElastic, easeInOutElastic,
+        easeInQuad, easeInOutQuad, easeOutSine, easeInOutSine, easeOutBounce, linear
     }
 
     enum Kind { Move, Scale, Value }
-    enum Loop { None, Loop, PingPong }
 
     Kind _kind;
-    Loop _loop;
+    bool _ping_pong;
     float _delay;
     float _time;
     float _elapsed;
@@ -92,8 +81,7 @@ public class iTween : MonoBehaviour
         tween._delay = Number(a["delay"], 0f);
         tween._time = Number(a["time"], 1f);
         tween._local = a["islocal"] is bool && (bool)a["islocal"];
-        string loop = a["looptype"] != null ? a["looptype"].ToString().ToLowerInvariant() : "none";
-        tween._loop = loop == "pingpong" ? Loop.PingPong : loop == "loop" ? Loop.Loop : Loop.None;
+        tween._ping_pong = a["looptype"] != null && a["looptype"].ToString().ToLowerInvariant() == "pingpong";
 
         object whole = kind == Kind.Move ? a["position"] : kind == Kind.Scale ? a["scale"] : null;
         if (whole is Vector3)
@@ -131,15 +119,10 @@ public class iTween : MonoBehaviour
             StartMotion();
         }
 
-        if (_loop != Loop.None && _time > 0f)
+        if (_ping_pong && _time > 0f)
         {
-            if (_loop == Loop.Loop)
-                Apply((_elapsed % _time) / _time);
-            else
-            {
-                float phase = _elapsed % (2f * _time);
-                Apply(phase <= _time ? phase / _time : 2f - phase / _time);
-            }
+            float phase = _elapsed % (2f * _time);
+            Apply(phase <= _time ? phase / _time : 2f - phase / _time);
             return;
         }
 
