@@ -29,7 +29,8 @@ public static class Wiring
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.GetValue(c) != null && !(f.GetValue(c) is UnityEngine.Object && (UnityEngine.Object)f.GetValue(c) == null))
+                object v = f.GetValue(c);
+                if (v != null && !(v is UnityEngine.Object && (UnityEngine.Object)v == null))
                     continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(GameObject))

@@ -21,9 +21,6 @@ public class BattlePet : MonoBehaviour {
 		Destroy(gameObject, _show_duration);
 	}
 
-	void Update () {
-	}
-	
 	public void Setup(string pet_iconname, bool show_icon, string message)
 	{
 		_pet_tex.mainTexture = Resources.Load("Pet/"+pet_iconname) as Texture2D;

@@ -103,7 +103,7 @@ public class ConsumeItemGenerator
 	/// </summary>
 	public ConsumeItem GenerateGemByLevel(int level)
 	{
-		level = Mathf.Min(5, Mathf.Max(1, level));
+		level = Mathf.Clamp(level, 1, 5);
 		int type = (int)ConsumeItem.ConsumeItemType.GemRed1 + (level - 1) * 4 + Random.Range(0, 4);
 		return GenerateByType((ConsumeItem.ConsumeItemType)type);
 	}
@@ -155,7 +155,7 @@ public class ConsumeItemGenerator
 				steps.Add(value);
 		}
 		steps.Sort();
-		int price = steps[Mathf.Min(steps.Count - 1, Mathf.Max(0, quality))];
+		int price = steps[Mathf.Clamp(quality, 0, steps.Count - 1)];
 
 		List<ConsumeItem.ConsumeItemType> types = new List<ConsumeItem.ConsumeItemType>();
 		for(ConsumeItem.ConsumeItemType t = ConsumeItem.ConsumeItemType.AddHP; IsRandomPool(t); t++)

@@ -11,16 +11,6 @@ public class HeroSelectControl : MonoBehaviour {
 
 	private CharControl _hero;
 
-	// Use this for initialization
-	void Start () {
-	
-	}
-	
-	// Update is called once per frame
-	void Update () {
-	
-	}
-
 	public void Setup(CharControl hero){
 		_hero = hero;
 		_head.mainTexture = _hero._head_icon;

@@ -20,14 +20,6 @@ public class HeroSkillPreviewControl : MonoBehaviour
 		Instance = this;
 	}
 
-	void Start ()
-	{
-	}
-
-	void Update ()
-	{
-	}
-
 	public void ShowHeroSkillPreview(CharControl hero)
 	{
 		_preview_dlg.SetActive(true);

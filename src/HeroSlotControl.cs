@@ -11,16 +11,6 @@ public class HeroSlotControl : MonoBehaviour {
 
 	private CharControl _hero;
 
-	// Use this for initialization
-	void Start () {
-	
-	}
-	
-	// Update is called once per frame
-	void Update () {
-	
-	}
-
 	//Place the hero here; a new place is saved
 	public void SetHeroIn(CharControl hero){
 		_hero = hero;

@@ -9,10 +9,6 @@ public class HeroStateControl : MonoBehaviour {
 
 	private CharControl _hero;
 
-	void Start () {
-	
-	}
-	
 	// HP and MP change on the map too (potions, traps), so the portrait follows the hero every frame
 	void Update () {
 		if(_hero != null){

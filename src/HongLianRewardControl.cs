@@ -13,14 +13,6 @@ public class HongLianRewardControl : MonoBehaviour
 	public int _level;
 	private int _progress;
 
-	void Start ()
-	{
-	}
-
-	void Update ()
-	{
-	}
-
 	public void SetupHongLianReward(int level, int progress)
 	{
 		_level = level;

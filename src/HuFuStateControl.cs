@@ -18,16 +18,6 @@ public class HuFuStateControl : MonoBehaviour {
 
 	private HuFu _hufu;
 
-	// Use this for initialization
-	void Start () {
-	
-	}
-	
-	// Update is called once per frame
-	void Update () {
-	
-	}
-
 	//Setup: the slot holds the charm at once (saves and free-slot checks read it), the icon shows after the delay
 	public IEnumerator Setup(HuFu hufu, float delay = 0f){
 		_hufu = hufu;

@@ -13,10 +13,6 @@ public class MapBuffControl : MonoBehaviour
 
 	eMapBuffType _type;
 
-	void Start ()
-	{
-	}
-
 	void Update ()
 	{
 		_left_time -= Time.deltaTime;

@@ -11,14 +11,6 @@ public class MapChestTipControl : MonoBehaviour
 	public float _show_duration = 1f;
 	public float _fly_duration = 0.5f;
 
-	void Start ()
-	{
-	}
-
-	void Update ()
-	{
-	}
-
 	public void Setup(bool equipOrItem)
 	{
 		gameObject.SetActive(true);

@@ -308,11 +308,9 @@ public class MapControl : MonoBehaviour
 		}
 
 		_cur_map_type = eMapType.HongLian;
-		_cur_honglian_map_index = 0;
 		DataControl.Instance.SetCurrentMapType(eMapType.HongLian);
-		DataControl.Instance.SetCurHongLianMapIndex(0);
 		DataControl.Instance.ClearHongLianEnemyState();
-		StartLoad(true, true);
+		GoToDungeonFloor(0, true);
 	}
 
 	public void GoToHanBingCore()
@@ -324,11 +322,25 @@ public class MapControl : MonoBehaviour
 		}
 
 		_cur_map_type = eMapType.HanBing;
-		_cur_hanbing_map_index = 0;
 		DataControl.Instance.SetCurrentMapType(eMapType.HanBing);
-		DataControl.Instance.SetCurHanBingMapIndex(0);
 		DataControl.Instance.ClearHanBingEnemyState();
-		StartLoad(true, true);
+		GoToDungeonFloor(0, true);
+	}
+
+	// Floor `index` of the current dungeon (HongLian or HanBing), saved; entered from its start it shows its dialogue.
+	private void GoToDungeonFloor(int index, bool fromUpOrDown)
+	{
+		if (_cur_map_type == eMapType.HongLian)
+		{
+			_cur_honglian_map_index = index;
+			DataControl.Instance.SetCurHongLianMapIndex(index);
+		}
+		else
+		{
+			_cur_hanbing_map_index = index;
+			DataControl.Instance.SetCurHanBingMapIndex(index);
+		}
+		StartLoad(fromUpOrDown, fromUpOrDown);
 	}
 
 	// Stepping onto a ladder tile takes it: down to the next floor, up to the one before.
@@ -357,63 +369,53 @@ public class MapControl : MonoBehaviour
 
 	private void GoDown()
 	{
-		if (_cur_map_type == eMapType.HongLian)
+		if (_cur_map_type == eMapType.NormalMaps)
 		{
-			// Past the last floor the run is won.
-			if (GetMapPrefab(eMapType.HongLian, _cur_honglian_map_index + 1) == null)
+			if (GetMapPrefab(eMapType.NormalMaps, _cur_map_index + 1) != null)
 			{
-				UIControl.Instance.HongLianOver(true);
-				return;
+				GoToMap(_cur_map_index + 1, true);
 			}
-			_cur_honglian_map_index++;
-			DataControl.Instance.SetCurHongLianMapIndex(_cur_honglian_map_index);
-			StartLoad(true, true);
+			return;
 		}
-		else if (_cur_map_type == eMapType.HanBing)
+		int floor = GetTypeMapIndex();
+		if (GetMapPrefab(_cur_map_type, floor + 1) != null)
 		{
-			if (GetMapPrefab(eMapType.HanBing, _cur_hanbing_map_index + 1) == null)
-			{
-				UIControl.Instance.OnClickHanBingAbort();
-				return;
-			}
-			_cur_hanbing_map_index++;
-			DataControl.Instance.SetCurHanBingMapIndex(_cur_hanbing_map_index);
-			StartLoad(true, true);
+			GoToDungeonFloor(floor + 1, true);
 		}
-		else if (GetMapPrefab(eMapType.NormalMaps, _cur_map_index + 1) != null)
+		// Past the last floor HongLian is won; HanBing offers to leave.
+		else if (_cur_map_type == eMapType.HongLian)
 		{
-			GoToMap(_cur_map_index + 1, true);
+			UIControl.Instance.HongLianOver(true);
+		}
+		else
+		{
+			UIControl.Instance.OnClickHanBingAbort();
 		}
 	}
 
 	private void GoUp()
 	{
-		if (_cur_map_type == eMapType.HongLian)
+		if (_cur_map_type == eMapType.NormalMaps)
 		{
-			// Up from the first floor offers to leave the dungeon.
-			if (_cur_honglian_map_index <= 0)
+			if (_cur_map_index > 0)
 			{
-				UIControl.Instance.OnClickHongLianAbort();
-				return;
+				GoToMap(_cur_map_index - 1, false);
 			}
-			_cur_honglian_map_index--;
-			DataControl.Instance.SetCurHongLianMapIndex(_cur_honglian_map_index);
-			StartLoad(false, false);
+			return;
 		}
-		else if (_cur_map_type == eMapType.HanBing)
+		int floor = GetTypeMapIndex();
+		if (floor > 0)
 		{
-			if (_cur_hanbing_map_index <= 0)
-			{
-				UIControl.Instance.OnClickHanBingAbort();
-				return;
-			}
-			_cur_hanbing_map_index--;
-			DataControl.Instance.SetCurHanBingMapIndex(_cur_hanbing_map_index);
-			StartLoad(false, false);
+			GoToDungeonFloor(floor - 1, false);
 		}
-		else if (_cur_map_index > 0)
+		// Up from the first floor offers to leave the dungeon.
+		else if (_cur_map_type == eMapType.HongLian)
 		{
-			GoToMap(_cur_map_index - 1, false);
+			UIControl.Instance.OnClickHongLianAbort();
+		}
+		else
+		{
+			UIControl.Instance.OnClickHanBingAbort();
 		}
 	}
 
@@ -441,17 +443,13 @@ public class MapControl : MonoBehaviour
 	public int GetEnemyLevel()
 	{
 		int level;
-		if (_cur_map_type == eMapType.HongLian)
+		if (_cur_map_type == eMapType.NormalMaps)
 		{
-			level = DataControl.Instance.GetHeroMaxLevel() + _cur_honglian_map_index;
-		}
-		else if (_cur_map_type == eMapType.HanBing)
-		{
-			level = DataControl.Instance.GetHeroMaxLevel() + _cur_hanbing_map_index;
+			level = _cur_map_index + 1 + DataControl.Instance.GetZhoumu() * 20;
 		}
 		else
 		{
-			level = _cur_map_index + 1 + DataControl.Instance.GetZhoumu() * 20;
+			level = DataControl.Instance.GetHeroMaxLevel() + GetDungeonFloor();
 		}
 		return Mathf.Clamp(level, 1, DataControl.Instance._maxEquipLevel);
 	}
@@ -476,15 +474,7 @@ public class MapControl : MonoBehaviour
 
 	private int GetDungeonFloor()
 	{
-		if (_cur_map_type == eMapType.HongLian)
-		{
-			return _cur_honglian_map_index;
-		}
-		if (_cur_map_type == eMapType.HanBing)
-		{
-			return _cur_hanbing_map_index;
-		}
-		return 0;
+		return _cur_map_type == eMapType.NormalMaps ? 0 : GetTypeMapIndex();
 	}
 
 	/// <summary>
@@ -765,7 +755,7 @@ public class MapControl : MonoBehaviour
 	#region Drops
 
 	// Drop icons and effects live in the map's frame (the map root's while no map is loaded).
-	private Transform GetDropParent()
+	public Transform GetMapFrame()
 	{
 		if (_cur_map_obj != null)
 		{
@@ -791,7 +781,7 @@ public class MapControl : MonoBehaviour
 		{
 			return GetDropPos(Vector3.zero);
 		}
-		return GetDropPos(GetDropParent().InverseTransformPoint(from.position));
+		return GetDropPos(GetMapFrame().InverseTransformPoint(from.position));
 	}
 
 	private ItemDropControl NewDropIcon(Vector3 pos)
@@ -801,7 +791,7 @@ public class MapControl : MonoBehaviour
 			Debug.LogError("MapControl._item_drop_obj is not set");
 			return null;
 		}
-		GameObject go = Utils.Instance.QuickInstantiate(_item_drop_obj, GetDropParent());
+		GameObject go = Utils.Instance.QuickInstantiate(_item_drop_obj, GetMapFrame());
 		go.transform.localPosition = pos;
 		return go.GetComponent<ItemDropControl>();
 	}
@@ -1064,7 +1054,7 @@ public class MapControl : MonoBehaviour
 		{
 			return Vector3.zero;
 		}
-		return GetDropParent().InverseTransformPoint(t.position);
+		return GetMapFrame().InverseTransformPoint(t.position);
 	}
 
 	public Vector3 GetAdBtnPos()
@@ -1104,7 +1094,7 @@ public class MapControl : MonoBehaviour
 		{
 			pos = frame.TransformPoint(pos);
 		}
-		return GetDropParent().InverseTransformPoint(pos);
+		return GetMapFrame().InverseTransformPoint(pos);
 	}
 
 	#endregion

@@ -66,19 +66,9 @@ public class MapEffectControl : MonoBehaviour
 		{
 			return;
 		}
-		GameObject go = Utils.Instance.QuickInstantiate(_kill_enemy_obj, GetMapFrame());
+		GameObject go = Utils.Instance.QuickInstantiate(_kill_enemy_obj, MapControl.Instance.GetMapFrame());
 		go.transform.localPosition = new Vector3(mapPos.x, mapPos.y, 0);
 		Destroy(go, 1.5f);
-	}
-
-	// Same frame as the map items and the player marker.
-	private Transform GetMapFrame()
-	{
-		if (MapControl.Instance._cur_map != null)
-		{
-			return MapControl.Instance._cur_map.transform;
-		}
-		return MapControl.Instance._map_root;
 	}
 
 	// Rises 80 over the player for a second, then fades out.
@@ -88,7 +78,7 @@ public class MapEffectControl : MonoBehaviour
 		{
 			return;
 		}
-		GameObject go = Utils.Instance.QuickInstantiate(prefab, GetMapFrame());
+		GameObject go = Utils.Instance.QuickInstantiate(prefab, MapControl.Instance.GetMapFrame());
 		Vector3 player_pos = MapControl.Instance._player.localPosition;
 		go.transform.localPosition = new Vector3(player_pos.x, player_pos.y + 60, 0);
 

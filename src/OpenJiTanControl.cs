@@ -21,14 +21,6 @@ public class OpenJiTanControl : MonoBehaviour
 		Instance = this;
 	}
 
-	void Start ()
-	{
-	}
-
-	void Update ()
-	{
-	}
-
 	public void Show(MapJiTanControl jitan)
 	{
 		if (jitan.IsOpened())

@@ -56,11 +56,6 @@ public class Pet : ItemBase
 	/// </summary>
 	public bool AddExp(int exp)
 	{
-		if(_level >= GetMaxLevel())
-		{
-			_exp = 0;
-			return false;
-		}
 		bool changed = false;
 		_exp += exp;
 		while(_level < GetMaxLevel() && _exp >= LevelUpExp())
@@ -103,7 +98,7 @@ public class Pet : ItemBase
 	{
 		PetSkill skill = new PetSkill();
 		skill.Type = type;
-		skill.ForceSetStar(Mathf.Min(4, Mathf.Max(1, star)));
+		skill.ForceSetStar(Mathf.Clamp(star, 1, 4));
 		_skills[type] = skill;
 		SetupSkill(skill);
 		return skill;
@@ -147,7 +142,7 @@ public class Pet : ItemBase
 	/// </summary>
 	public void SetFixSkill(List<PetSkill> fixSkills, List<PetSkill> randomPool, int star)
 	{
-		Star = Mathf.Min(MAX_STAR, Mathf.Max(1, star));
+		Star = Mathf.Clamp(star, 1, MAX_STAR);
 		int count = GetSkillCount(Star);
 		_skills.Clear();
 		foreach(PetSkill skill in fixSkills)
@@ -215,7 +210,7 @@ public class Pet : ItemBase
 	static Pet GeneratePet(int star, PetSkill.SkillType kind)
 	{
 		Pet pet = new Pet();
-		pet.Star = Mathf.Min(MAX_STAR, Mathf.Max(1, star));
+		pet.Star = Mathf.Clamp(star, 1, MAX_STAR);
 		pet.SetKind(kind);
 		pet.AddSkill(kind, Mathf.Min(3, pet.Star));
 		pet.FillRandomSkills();
@@ -264,7 +259,7 @@ public class Pet : ItemBase
 	public static Pet LoadPet(JSONObject json)
 	{
 		Pet pet = new Pet();
-		pet.Star = json.HasField("star") ? Mathf.Min(MAX_STAR, Mathf.Max(1, (int)json["star"].n)) : 1;
+		pet.Star = json.HasField("star") ? Mathf.Clamp((int)json["star"].n, 1, MAX_STAR) : 1;
 		pet.SetKind(json.HasField("kind") ? (PetSkill.SkillType)(int)json["kind"].n : PetSkill.SkillType.XunBao);
 		if(json.HasField("level"))
 		{

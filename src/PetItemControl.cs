@@ -12,14 +12,6 @@ public class PetItemControl : MonoBehaviour
 
 	private Pet _pet;
 
-	void Start ()
-	{
-	}
-
-	void Update ()
-	{
-	}
-
 	public void Setup(Pet pet)
 	{
 		_pet = pet;

@@ -1,5 +1,5 @@
 // Stand-in for the JSONObject library: a tree of JSON values. Text is parsed with System.Text.Json's
-// JsonDocument (unless `strict`, comments and trailing commas are allowed); text that is not JSON gives a
+// JsonDocument (comments and trailing commas are allowed); text that is not JSON gives a
 // NULL object, as the library does, instead of throwing. ToString prints compact JSON through Utf8JsonWriter;
 // whole numbers print as integers (exactly, also past float precision), others as the float `n`.
 using System;
@@ -11,7 +11,7 @@ using System.Text.Json;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
     public float n;
     public string str;
@@ -31,15 +31,13 @@ public class JSONObject
         _type = t;
     }
 
-    public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
+    public JSONObject(string str)
     {
         JsonDocumentOptions options = new JsonDocumentOptions
         {
-            AllowTrailingCommas = !strict,
-            CommentHandling = strict ? JsonCommentHandling.Disallow : JsonCommentHandling.Skip,
+            AllowTrailingCommas = true,
+            CommentHandling = JsonCommentHandling.Skip,
         };
-        if (maxDepth > 0)
-            options.MaxDepth = maxDepth;
         try
         {
             using (JsonDocument doc = JsonDocument.Parse(str ?? string.Empty, options))
@@ -163,9 +161,6 @@ public class JSONObject
                 foreach (JSONObject value in _values)
                     value.Write(writer);
                 writer.WriteEndArray();
-                break;
-            case Type.BAKED:
-                writer.WriteRawValue(str, true);
                 break;
             default:
                 writer.WriteNullValue();

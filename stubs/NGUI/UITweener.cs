@@ -1,11 +1,10 @@
-// Stand-in for NGUI's UITweener: the base of the Tween* components. Once started (Begin or Play) it waits
-// `delay` seconds, then moves its value from the start to the end over `duration` seconds of game time
-// (linearly, in Update), sets the exact end value after delay + duration and disables itself.
+// Stand-in for NGUI's UITweener: the base of the Tween* components. Once started (Begin or Play) it moves its
+// value from the start to the end over `duration` seconds of game time (linearly, in Update), sets the exact
+// end value after `duration` and disables itself.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public float delay = 0f;
     public float duration = 1f;
 
     float _elapsed;
@@ -24,7 +23,6 @@ public abstract class UITweener : MonoBehaviour
         if (comp == null)
             comp = go.AddComponent<T>();
         comp.StartFromCurrentValue();
-        comp.delay = 0f;
         comp.duration = duration;
         return comp;
     }
@@ -33,7 +31,7 @@ public abstract class UITweener : MonoBehaviour
     {
         _elapsed = 0f;
         enabled = true;
-        if (delay <= 0f && duration <= 0f)
+        if (duration <= 0f)
             Finish();
     }
 
@@ -46,12 +44,10 @@ public abstract class UITweener : MonoBehaviour
     void Update()
     {
         _elapsed += Time.deltaTime;
-        if (_elapsed < delay)
-            return;
-        if (duration <= 0f || _elapsed - delay >= duration - 0.0001f)
+        if (duration <= 0f || _elapsed >= duration - 0.0001f)
             Finish();
         else
-            Sample((_elapsed - delay) / duration);
+            Sample(_elapsed / duration);
     }
 
     void Finish()

@@ -33,7 +33,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public float due;
-            public float rate;
         }
 
         static readonly List<Action> _posted = new List<Action>();
@@ -176,8 +175,6 @@ namespace UnityEngine
                 Sync(mb);
         }
 
-        internal static void Activate(GameObject root) { RefreshActive(root); }
-
         static void Sync(MonoBehaviour mb)
         {
             if (_loading || mb._destroyed)
@@ -315,13 +312,12 @@ namespace UnityEngine
 
         // ---- Invoke
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float rate)
+        internal static void AddInvoke(MonoBehaviour target, string method, float time)
         {
             Invocation inv = new Invocation();
             inv.target = target;
             inv.method = method;
             inv.due = Time.time + time;
-            inv.rate = rate;
             _invokes.Add(inv);
         }
 
@@ -341,10 +337,7 @@ namespace UnityEngine
                 }
                 if (Time.time < inv.due)
                     continue;
-                if (inv.rate > 0f)
-                    inv.due += inv.rate;
-                else
-                    _invokes.Remove(inv);
+                _invokes.Remove(inv);
                 if (!Messages.Call(inv.target, inv.method, null))
                     Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
             }
@@ -461,8 +454,7 @@ namespace UnityEngine
             return Engine.Start(this, routine);
         }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, 0f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }

@@ -77,7 +77,7 @@ namespace UnityEngine
                 if (o is MonoBehaviour)
                     Engine.Adopt((MonoBehaviour)o);
             }
-            Engine.Activate(clone);
+            Engine.RefreshActive(clone);
             return go != null ? clone : map[comp];
         }
 
@@ -126,13 +126,13 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, Object> pair in new List<KeyValuePair<Object, Object>>(map))
             {
                 if (pair.Key is Component && !(pair.Key is Transform))
-                    CopyObjectFields(pair.Key, pair.Value, map, true);
+                    CopyObjectFields(pair.Key, pair.Value, map);
             }
         }
 
         // Unity copies serialized fields: public ones (and private ones of the stand-in libraries, which
         // serialize their private state) of serializable types. Others keep the constructor's values.
-        static void CopyObjectFields(object src, object dst, Dictionary<Object, Object> map, bool component)
+        static void CopyObjectFields(object src, object dst, Dictionary<Object, Object> map)
         {
             for (Type type = src.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(Behaviour)
                 && type != typeof(Component) && type != typeof(Object) && type != typeof(object); type = type.BaseType)
@@ -145,13 +145,13 @@ namespace UnityEngine
                     if (!f.IsPublic && !library && !f.IsDefined(typeof(SerializeField), true))
                         continue;
                     object value;
-                    if (CopyValue(f.GetValue(src), f.FieldType, map, out value))
+                    if (CopyValue(f.GetValue(src), map, out value))
                         f.SetValue(dst, value);
                 }
             }
         }
 
-        static bool CopyValue(object v, Type declared, Dictionary<Object, Object> map, out object result)
+        static bool CopyValue(object v, Dictionary<Object, Object> map, out object result)
         {
             result = v;
             if (v == null)
@@ -174,7 +174,7 @@ namespace UnityEngine
                 for (int i = 0; i < a.Length; i++)
                 {
                     object e;
-                    if (CopyValue(a.GetValue(i), t.GetElementType(), map, out e))
+                    if (CopyValue(a.GetValue(i), map, out e))
                         copy.SetValue(e, i);
                 }
                 result = copy;
@@ -187,7 +187,7 @@ namespace UnityEngine
                 foreach (object item in list)
                 {
                     object e;
-                    CopyValue(item, t.GetGenericArguments()[0], map, out e);
+                    CopyValue(item, map, out e);
                     copy.Add(e);
                 }
                 result = copy;
@@ -196,7 +196,7 @@ namespace UnityEngine
             if (t.IsSerializable && !(v is Delegate) && !(v is IDictionary) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 object copy = Activator.CreateInstance(t, true);
-                CopyObjectFields(v, copy, map, false);
+                CopyObjectFields(v, copy, map);
                 result = copy;
                 return true;
             }

@@ -58,27 +58,22 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform p, bool worldPositionStays = true)
-        {
-            if (p == _parent)
-                return;
-            Vector3 world = position;
-            Vector3 scale = lossyScale;
-            if (_parent != null)
-                _parent._children.Remove(this);
-            _parent = p;
-            if (p != null)
-                p._children.Add(this);
-            if (worldPositionStays)
+            set
             {
+                if (value == _parent)
+                    return;
+                Vector3 world = position;
+                Vector3 scale = lossyScale;
+                if (_parent != null)
+                    _parent._children.Remove(this);
+                _parent = value;
+                if (value != null)
+                    value._children.Add(this);
                 position = world;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+                Vector3 ps = value == null ? Vector3.one : value.lossyScale;
                 _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                Engine.RefreshActive(gameObject);
             }
-            Engine.RefreshActive(gameObject);
         }
 
         public int childCount { get { return _children.Count; } }

@@ -3,14 +3,13 @@
 // seconds it goes from the value at that moment to the end value over "time" seconds (default 1), then sets
 // the exact end value, sends "oncomplete" to "oncompletetarget" (default: the target) and destroys itself.
 // ValueTo counts from "from" to "to" and sends "onupdate" to "onupdatetarget" every frame with the current
-// value, converted to the type of the receiving method's parameter (int methods get the rounded value).
+// value (SendMessage converts it to the receiving method's parameter: int methods get the rounded value).
 // "looptype" "pingPong" goes there and back forever and never completes.
 // Easing: every EaseType runs as linear (start, end and timing are exact; the curve between is not).
 // A move (or scale) that starts stops a move (or scale) already running on the same object, so two never fight.
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -194,32 +193,6 @@ public class iTween : MonoBehaviour
             return;
         GameObject target = (object)_on_update_target != null ? _on_update_target : gameObject;
         if (target != null)
-            target.SendMessage(_on_update, AsParameterOf(target, _on_update, value), SendMessageOptions.DontRequireReceiver);
-    }
-
-    // The value as the type of the first parameter of the named method on the target's behaviours.
-    static object AsParameterOf(GameObject target, string method, float value)
-    {
-        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        foreach (MonoBehaviour behaviour in target.GetComponentsInChildren<MonoBehaviour>(true))
-        {
-            if (behaviour.gameObject != target)
-                continue;
-            for (Type type = behaviour.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                foreach (MethodInfo m in type.GetMethods(all))
-                {
-                    if (m.Name != method || m.GetParameters().Length != 1)
-                        continue;
-                    Type p = m.GetParameters()[0].ParameterType;
-                    if (p == typeof(int))
-                        return (int)Math.Round(value);
-                    if (p == typeof(double))
-                        return (double)value;
-                    return value;
-                }
-            }
-        }
-        return value;
+            target.SendMessage(_on_update, value, SendMessageOptions.DontRequireReceiver);
     }
 }
