@@ -129,7 +129,7 @@ public static class GameCore
         // Mini-map: the small one on the HUD, the large one in its dialog.
         ui._minimap_draw = Tex("_minimap_draw", top);
         ui._minimap_player_pos = Wiring.Child("_minimap_player_pos", ui._minimap_draw.transform).transform;
-        ui._mini_map_dlg = Dialog("_mini_map_dlg", t);
+        ui._mini_map_dlg = Wiring.Hidden("_mini_map_dlg", t);
         ui._minimap_draw_large = Tex("_minimap_draw_large", ui._mini_map_dlg.transform);
         ui._minimap_player_pos_large = Wiring.Child("_minimap_player_pos_large", ui._minimap_draw_large.transform).transform;
 
@@ -138,7 +138,7 @@ public static class GameCore
         ui._chest_equip = Tex("_chest_equip", ui._normal_map_chest_tip.transform).gameObject;
         ui._chest_item = Tex("_chest_item", ui._normal_map_chest_tip.transform).gameObject;
         ui._map_chest_pos = ui._normal_map_chest_tip.transform;
-        ui._hanbing_map_chest_tip = Dialog("_hanbing_map_chest_tip", top);
+        ui._hanbing_map_chest_tip = Wiring.Hidden("_hanbing_map_chest_tip", top);
         ui._chest_hanbing = Tex("_chest_hanbing", ui._hanbing_map_chest_tip.transform).gameObject;
         ui._honglian_map_chest_tip = Wiring.Fill(Wiring.Make<HongLianRewardControl>("_honglian_map_chest_tip", top));
         ui._honglian_map_chest_tip.gameObject.SetActive(false);
@@ -158,15 +158,15 @@ public static class GameCore
         Wiring.Fill(chest);
         chest.gameObject.SetActive(false);
         ui._battle_chest_panel = chest;
-        ui._battlechest_tip_dlg = Dialog("_battlechest_tip_dlg", t);
+        ui._battlechest_tip_dlg = Wiring.Hidden("_battlechest_tip_dlg", t);
 
         // Ads.
-        ui._ad_panel = Dialog("_ad_panel", right);
+        ui._ad_panel = Wiring.Hidden("_ad_panel", right);
         ui._ad_core = Wiring.Child("_ad_core", ui._ad_panel.transform);
-        ui._showad_dlg = Dialog("_showad_dlg", t);
+        ui._showad_dlg = Wiring.Hidden("_showad_dlg", t);
 
         // The store shell: three tabs, each showing its page (the pages are filled by the store part).
-        ui._store_dlg = Dialog("_store_dlg", t);
+        ui._store_dlg = Wiring.Hidden("_store_dlg", t);
         ui._store_notify = Label("_store_notify", ui._store_dlg.transform);
         Transform menus = Wiring.Child("Menus", ui._store_dlg.transform).transform;
         Transform pages = Wiring.Child("Pages", ui._store_dlg.transform).transform;
@@ -175,27 +175,27 @@ public static class GameCore
         ui._diamond_store_menu = StoreMenu("_diamond_store_menu", menus, pages);
 
         // The fade mask of map changes.
-        ui._mask = Dialog("_mask", t);
+        ui._mask = Wiring.Hidden("_mask", t);
         ui._mask.AddComponent<UITexture>();
 
         // Death.
-        ui._dead_dlg = Dialog("_dead_dlg", t);
+        ui._dead_dlg = Wiring.Hidden("_dead_dlg", t);
         ui._dead_lost_gold = Label("_dead_lost_gold", ui._dead_dlg.transform);
 
         // HongLian and HanBing: leave or end dialogs, the daily free entries.
-        ui._honglian_abort_dlg = Dialog("_honglian_abort_dlg", t);
+        ui._honglian_abort_dlg = Wiring.Hidden("_honglian_abort_dlg", t);
         Transform hl = ui._honglian_abort_dlg.transform;
         ui._honglian_abort_desc = Label("_honglian_abort_desc", hl);
         ui._honglian_abort_map_index = Label("_honglian_abort_map_index", hl);
         ui._honglian_abort_chest_lv = Label("_honglian_abort_chest_lv", hl);
         ui._honglian_abort_ok_btn = Wiring.Child("_honglian_abort_ok_btn", hl);
         ui._honglian_abort_cancel_btn = Wiring.Child("_honglian_abort_cancel_btn", hl);
-        ui._hanbing_abort_dlg = Dialog("_hanbing_abort_dlg", t);
-        ui._honglian_over_block_ui = Dialog("_honglian_over_block_ui", t);
-        ui._free_hl_panel = Dialog("_free_hl_panel", right);
-        ui._free_hb_panel = Dialog("_free_hb_panel", right);
-        ui._free_hl_enter_tip_dlg = Dialog("_free_hl_enter_tip_dlg", t);
-        ui._free_hb_enter_tip_dlg = Dialog("_free_hb_enter_tip_dlg", t);
+        ui._hanbing_abort_dlg = Wiring.Hidden("_hanbing_abort_dlg", t);
+        ui._honglian_over_block_ui = Wiring.Hidden("_honglian_over_block_ui", t);
+        ui._free_hl_panel = Wiring.Hidden("_free_hl_panel", right);
+        ui._free_hb_panel = Wiring.Hidden("_free_hb_panel", right);
+        ui._free_hl_enter_tip_dlg = Wiring.Hidden("_free_hl_enter_tip_dlg", t);
+        ui._free_hb_enter_tip_dlg = Wiring.Hidden("_free_hb_enter_tip_dlg", t);
 
         Wiring.Fill(ui);
         return ui;
@@ -205,8 +205,8 @@ public static class GameCore
     {
         TutorialMenuItemControl menu = Wiring.Make<TutorialMenuItemControl>(name, menus);
         menu._title = Label("_title", menu.transform);
-        menu._sel = Dialog("_sel", menu.transform);
-        menu._related_obj = Dialog(name.Replace("_menu", "_page"), pages);
+        menu._sel = Wiring.Hidden("_sel", menu.transform);
+        menu._related_obj = Wiring.Hidden(name.Replace("_menu", "_page"), pages);
         return menu;
     }
 
@@ -218,13 +218,13 @@ public static class GameCore
         utils._tip_obj = TipPrefab;
         utils._tip_buff_obj = TipBuffPrefab;
         utils._map_kill_effect = KillEffectPrefab;
-        utils._req_comment_dlg = Dialog("_req_comment_dlg", t);
-        utils._ios6_dlg = Dialog("_ios6_dlg", t);
-        utils._purchase_panel = Dialog("_purchase_panel", t);
+        utils._req_comment_dlg = Wiring.Hidden("_req_comment_dlg", t);
+        utils._ios6_dlg = Wiring.Hidden("_ios6_dlg", t);
+        utils._purchase_panel = Wiring.Hidden("_purchase_panel", t);
         utils._purchase_lable = Label("_purchase_lable", utils._purchase_panel.transform);
         utils._purchase_state = Label("_purchase_state", utils._purchase_panel.transform);
         utils._purchase_btn = Wiring.Child("_purchase_btn", utils._purchase_panel.transform);
-        utils._game_clear_dlg = Dialog("_game_clear_dlg", t);
+        utils._game_clear_dlg = Wiring.Hidden("_game_clear_dlg", t);
         utils._game_clear_dlg.AddComponent<UITexture>();
         utils._game_clear_dlg_mask = Tex("_game_clear_dlg_mask", utils._game_clear_dlg.transform).gameObject;
         // Shield, head, body, foot, ring, neck, weapon.
@@ -278,7 +278,7 @@ public static class GameCore
         map._player_buff = Tex("_player_buff", player._player);
         map._player_buff.gameObject.SetActive(false);
 
-        player._mouse_sign = Dialog("_mouse_sign", map._map_root);
+        player._mouse_sign = Wiring.Hidden("_mouse_sign", map._map_root);
         Tex("Shadow", player._mouse_sign.transform);
         Tex("Sign", player._mouse_sign.transform);
 
@@ -320,7 +320,7 @@ public static class GameCore
     {
         ChatEventControl chat = Wiring.Make<ChatEventControl>("ChatEventControl", GameScene.UiRoot);
         // ShowEvent shows and fades _chat_parent's parent.
-        GameObject panel = Dialog("ChatPanel", chat.transform);
+        GameObject panel = Wiring.Hidden("ChatPanel", chat.transform);
         panel.AddComponent<UIWidget>();
         chat._chat_parent = Wiring.Child("_chat_parent", panel.transform);
         chat._chat_char = Tex("_chat_char", chat._chat_parent.transform);
@@ -331,12 +331,12 @@ public static class GameCore
     static void BuildGuide()
     {
         GuideControl guide = Wiring.Make<GuideControl>("GuideControl", GameScene.UiRoot);
-        guide._guide_dlg = Dialog("_guide_dlg", guide.transform);
+        guide._guide_dlg = Wiring.Hidden("_guide_dlg", guide.transform);
         guide._guide_dlg.AddComponent<UIWidget>();
         guide._guide_steps = new GameObject[3];
         for (int i = 0; i < guide._guide_steps.Length; i++)
         {
-            guide._guide_steps[i] = Dialog("Step" + i, guide._guide_dlg.transform);
+            guide._guide_steps[i] = Wiring.Hidden("Step" + i, guide._guide_dlg.transform);
             Label("Text", guide._guide_steps[i].transform).text = "guide_step_" + i;
         }
     }
@@ -651,12 +651,5 @@ public static class GameCore
     }
 
     // A dialog or panel that starts hidden.
-    static GameObject Dialog(string name, Transform parent)
-    {
-        GameObject go = Wiring.Child(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
     #endregion
 }

@@ -120,7 +120,7 @@ public static class GameDialogs
         pets._pet_state = Wiring.Fill(Wiring.Make<PetStateControl>("PetState", single._pet_parent.transform));
 
         // The dialog is on the panel, which Show brings to the front and OnClickClose sends back.
-        GameObject dlg = Hidden("_single_hufu_show_dlg", panel.transform);
+        GameObject dlg = Wiring.Hidden("_single_hufu_show_dlg", panel.transform);
         single._single_hufu_show_dlg = dlg;
         single._bag_part = Wiring.Child("_bag_part", dlg.transform);
         manager._bag_item_parent = Table("_bag_item_parent", single._bag_part.transform);
@@ -130,8 +130,8 @@ public static class GameDialogs
         single._starup_add_material = Wiring.Make<UITexture>("_starup_add_material", Wiring.Child("StarUp", info).transform);
         single._starup_add_material.gameObject.AddComponent<UIButtonMessage>();
         single._upgrade_btn = Button("_upgrade_btn", info);
-        single._confirm_sell_dlg = Hidden("_confirm_sell_dlg", dlg.transform);
-        single._notip_sign = Hidden("_notip_sign", info);
+        single._confirm_sell_dlg = Wiring.Hidden("_confirm_sell_dlg", dlg.transform);
+        single._notip_sign = Wiring.Hidden("_notip_sign", info);
         single._null_hufu = Tex("hufu_null");
         single._locked_hufu = Tex("hufu_locked");
         single._star_full = Tex("star_full");
@@ -170,13 +170,13 @@ public static class GameDialogs
     static void BuildBag(Transform ui)
     {
         BagControl bag = Wiring.Make<BagControl>("Bag", ui);
-        GameObject page = Hidden("_bag_page", bag.transform);
+        GameObject page = Wiring.Hidden("_bag_page", bag.transform);
         bag._bag_page = page;
         bag._slot_obj = BagSlot;
         bag._item_obj = BagItem;
         bag._slot_parent = Wiring.Child("_slot_parent", page.transform).transform;
         bag._item_parent = Wiring.Child("_item_parent", page.transform).transform;
-        bag._bat_sell_btns = Hidden("_bat_sell_btns", page.transform);
+        bag._bat_sell_btns = Wiring.Hidden("_bat_sell_btns", page.transform);
         Transform indicators = Wiring.Child("_bag_page_indicators", page.transform).transform;
         bag._bag_page_indicators = new UIWidget[7];
         for (int i = 0; i < bag._bag_page_indicators.Length; i++)
@@ -188,27 +188,27 @@ public static class GameDialogs
     {
         // The equipment dialog: EquipmentItemControl closes it by hiding its parent.
         SingleItemShowControl item = Wiring.Make<SingleItemShowControl>("SingleItemShow", ui);
-        GameObject dlg = Hidden("_single_item_show_dlg", item.transform);
+        GameObject dlg = Wiring.Hidden("_single_item_show_dlg", item.transform);
         item._single_item_show_dlg = dlg;
         item._equip_control = WireEquipmentItem(Wiring.Make<EquipmentItemControl>("_equip_control", dlg.transform));
-        item._open_slot_confirm_dlg = Hidden("_open_slot_confirm_dlg", dlg.transform);
-        item._slot_select_dlg = Hidden("_slot_select_dlg", dlg.transform);
+        item._open_slot_confirm_dlg = Wiring.Hidden("_open_slot_confirm_dlg", dlg.transform);
+        item._slot_select_dlg = Wiring.Hidden("_slot_select_dlg", dlg.transform);
         item._cur_slot_gem = Wiring.Fill(Wiring.Make<ChooseGemControl>("_cur_slot_gem", item._slot_select_dlg.transform));
         item._choose_gem_obj = ChooseGem;
         item._choose_gem_obj_p = Grid("_choose_gem_obj_p", item._slot_select_dlg.transform);
-        item._choose_gem_confirm_dlg = Hidden("_choose_gem_confirm_dlg", dlg.transform);
-        item._no_gem_tip = Hidden("_no_gem_tip", item._slot_select_dlg.transform);
+        item._choose_gem_confirm_dlg = Wiring.Hidden("_choose_gem_confirm_dlg", dlg.transform);
+        item._no_gem_tip = Wiring.Hidden("_no_gem_tip", item._slot_select_dlg.transform);
         FillIn(item, dlg);
 
         // The consumable dialog. The transport, HongLian and HanBing dialogs stay open when it closes.
         SingleConsumeItemControl consume = Wiring.Make<SingleConsumeItemControl>("SingleConsumeItem", ui);
-        GameObject cdlg = Hidden("_single_item_show_dlg", consume.transform);
+        GameObject cdlg = Wiring.Hidden("_single_item_show_dlg", consume.transform);
         consume._single_item_show_dlg = cdlg;
         consume._btn_use = Button("_btn_use", cdlg.transform);
         consume._combine_gems = Textures("_combine_gems", cdlg.transform, 2);
-        consume._transport_dlg = Hidden("_transport_dlg", consume.transform);
-        consume._honglian_dlg = Hidden("_honglian_dlg", consume.transform);
-        consume._hanbing_dlg = Hidden("_hanbing_dlg", consume.transform);
+        consume._transport_dlg = Wiring.Hidden("_transport_dlg", consume.transform);
+        consume._honglian_dlg = Wiring.Hidden("_honglian_dlg", consume.transform);
+        consume._hanbing_dlg = Wiring.Hidden("_hanbing_dlg", consume.transform);
         // The targets, maps 1, 11, ... 61 (OnClickTransportTo1..61), are MapControl's (it enables them by the
         // reached map): they are moved into the dialog.
         foreach (TransportTargetControl target in MapControl.Instance._transport_targets)
@@ -219,7 +219,7 @@ public static class GameDialogs
     static void BuildTeamInfo(Transform ui)
     {
         TeamInfoControl team = Wiring.Make<TeamInfoControl>("TeamInfo", ui);
-        GameObject dlg = Hidden("_teaminfo_dlg", team.transform);
+        GameObject dlg = Wiring.Hidden("_teaminfo_dlg", team.transform);
         Transform t = dlg.transform;
         team._teaminfo_dlg = dlg;
 
@@ -235,7 +235,7 @@ public static class GameDialogs
         }
         team._equipment_show_obj = BagItem;
         team._equipment_info_dlg = SingleItemShowControl.Instance._single_item_show_dlg;
-        team._equipment_select_dlg = Hidden("_equipment_select_dlg", t);
+        team._equipment_select_dlg = Wiring.Hidden("_equipment_select_dlg", t);
         team._equipment_select_obj = EquipmentItem;
         team._equipment_select_parent = Grid("_equipment_select_parent", team._equipment_select_dlg.transform);
         team._equip_0 = Wiring.Make<UIWidget>("_equip_0", t);
@@ -245,23 +245,23 @@ public static class GameDialogs
 
         // The three pages and their tabs.
         team._skillpage = Wiring.Child("_skillpage", t);
-        team._attrpage = Hidden("_attrpage", t);
-        team._artifactpage = Hidden("_artifactpage", t);
+        team._attrpage = Wiring.Hidden("_attrpage", t);
+        team._artifactpage = Wiring.Hidden("_artifactpage", t);
         Transform tabs = Wiring.Child("Tabs", t).transform;
         foreach (string tab in new[] { "SkillTab", "AttrTab", "ArtifactTab" })
             Wiring.Fill(Wiring.Make<HeroInfoSingleSelectBtn>(tab, tabs));
-        team._awaken_tab = Hidden("_awaken_tab", tabs);
+        team._awaken_tab = Wiring.Hidden("_awaken_tab", tabs);
 
         // Skill page: the skill list, the auto-battle strip and the skill info dialog with its runes.
         Transform skillpage = team._skillpage.transform;
         team._skill_item_obj = SkillItem;
         team._skill_item_parent = Grid("_skill_item_parent", skillpage);
-        team._skill_page_toppart2 = Hidden("_skill_page_toppart2", skillpage);
+        team._skill_page_toppart2 = Wiring.Hidden("_skill_page_toppart2", skillpage);
         Transform autos = Wiring.Child("_autobattle_skills", team._skill_page_toppart2.transform).transform;
         team._autobattle_skills = new AutoBattleSkillIconControl[5];
         for (int i = 0; i < team._autobattle_skills.Length; i++)
             team._autobattle_skills[i] = Wiring.Fill(Wiring.Make<AutoBattleSkillIconControl>("Auto" + i, autos));
-        team._skill_info_dlg = Hidden("_skill_info_dlg", t);
+        team._skill_info_dlg = Wiring.Hidden("_skill_info_dlg", t);
         Transform runes = Wiring.Child("_all_runes", team._skill_info_dlg.transform).transform;
         RuneStone.RuneType[] types = { RuneStone.RuneType.Red, RuneStone.RuneType.Yellow, RuneStone.RuneType.Blue };
         team._all_runes = new RuneControl[types.Length];
@@ -284,11 +284,11 @@ public static class GameDialogs
         for (int i = 0; i < team._awaken_attrs.Length; i++)
             team._awaken_attrs[i] = Wiring.Fill(Wiring.Make<AwakenAttrControl>("Awaken" + i, awaken));
 
-        team._reborn = Hidden("_reborn", t);
-        team._hero_detail_dlg = Hidden("_hero_detail_dlg", t);
-        team._reset_skillpoint_tip_dlg = Hidden("_reset_skillpoint_tip_dlg", t);
-        team._use_expbook_effect = Hidden("_use_expbook_effect", t);
-        team._lock_mask = Hidden("_lock_mask", t);
+        team._reborn = Wiring.Hidden("_reborn", t);
+        team._hero_detail_dlg = Wiring.Hidden("_hero_detail_dlg", t);
+        team._reset_skillpoint_tip_dlg = Wiring.Hidden("_reset_skillpoint_tip_dlg", t);
+        team._use_expbook_effect = Wiring.Hidden("_use_expbook_effect", t);
+        team._lock_mask = Wiring.Hidden("_lock_mask", t);
         team._pos_empty_tex = Tex("pos_empty");
         team._pos_fill_tex = Tex("pos_fill");
         team._slot_icon_shield = Tex("slot_shield");
@@ -301,7 +301,7 @@ public static class GameDialogs
     static void BuildTeamSetting(Transform ui)
     {
         TeamSettingControl setting = Wiring.Make<TeamSettingControl>("TeamSetting", ui);
-        GameObject dlg = Hidden("_teamsetting_dlg", setting.transform);
+        GameObject dlg = Wiring.Hidden("_teamsetting_dlg", setting.transform);
         setting._teamsetting_dlg = dlg;
         // Eight places (BattleControl: position / 4 is the column, position % 4 the row); five may be taken.
         Transform slots = Wiring.Child("_slots", dlg.transform).transform;
@@ -322,7 +322,7 @@ public static class GameDialogs
     static void BuildSinglePet(Transform ui)
     {
         SinglePetControl pet = Wiring.Make<SinglePetControl>("SinglePet", ui);
-        GameObject dlg = Hidden("_single_pet_show_dlg", pet.transform);
+        GameObject dlg = Wiring.Hidden("_single_pet_show_dlg", pet.transform);
         Transform t = dlg.transform;
         pet._single_pet_show_dlg = dlg;
         pet._star_full = Tex("star_full");
@@ -333,7 +333,7 @@ public static class GameDialogs
         for (int i = 0; i < pet._skills.Length; i++)
             pet._skills[i] = WirePetSkill(Wiring.Make<PetSkillControl>("Skill" + i, skills));
         pet._eat_bread_effect = EatBreadEffect;
-        pet._merge_select = Hidden("_merge_select", t);
+        pet._merge_select = Wiring.Hidden("_merge_select", t);
         pet._spirit_select_obj = SelectSpirit;
         pet._spirit_select_parent = Grid("_spirit_select_parent", pet._merge_select.transform);
         pet._cur_merge_spirit_control = WireSelectSpirit(Wiring.Make<SelectSpiritControl>("_cur_merge_spirit_control", pet._merge_select.transform));
@@ -343,7 +343,7 @@ public static class GameDialogs
         pet._tex2d_unlock = Tex("unlock");
         pet._pet_item = PetItem;
         pet._pet_list_parent = Grid("_pet_list_parent", t);
-        pet._reset_skill_dlg = Hidden("_reset_skill_dlg", t);
+        pet._reset_skill_dlg = Wiring.Hidden("_reset_skill_dlg", t);
         pet._reset_skill = WirePetSkill(Wiring.Make<PetSkillControl>("_reset_skill", pet._reset_skill_dlg.transform));
         pet._spirit_select_parent_resetskill = Grid("_spirit_select_parent_resetskill", pet._reset_skill_dlg.transform);
         pet._reset_skill_mask = Wiring.Make<UIWidget>("_reset_skill_mask", pet._reset_skill_dlg.transform).gameObject;
@@ -353,7 +353,7 @@ public static class GameDialogs
     static void BuildGamble(Transform ui)
     {
         GambleControl gamble = Wiring.Make<GambleControl>("Gamble", ui);
-        GameObject dlg = Hidden("_gamble_dlg", gamble.transform);
+        GameObject dlg = Wiring.Hidden("_gamble_dlg", gamble.transform);
         gamble._gamble_dlg = dlg;
         // One item for gold, ten for gold, one for diamonds.
         gamble._items_parent = Wiring.Child("_items_parent", dlg.transform).transform;
@@ -361,9 +361,9 @@ public static class GameDialogs
         for (int i = 0; i < gamble._items.Length; i++)
             gamble._items[i] = Wiring.Fill(Wiring.Make<GambleItemControl>("Item" + i, gamble._items_parent));
         // The free battle shows once the server time says a new day has come (OnSvrTimeRefreshed).
-        gamble._free_battle = Hidden("_free_battle", dlg.transform);
-        gamble._enter_battle_dlg = Hidden("_enter_battle_dlg", dlg.transform);
-        gamble._enter_battle_free_tip = Hidden("_enter_battle_free_tip", gamble._enter_battle_dlg.transform);
+        gamble._free_battle = Wiring.Hidden("_free_battle", dlg.transform);
+        gamble._enter_battle_dlg = Wiring.Hidden("_enter_battle_dlg", dlg.transform);
+        gamble._enter_battle_free_tip = Wiring.Hidden("_enter_battle_free_tip", gamble._enter_battle_dlg.transform);
         gamble._enter_battle_pay_tip = Wiring.Child("_enter_battle_pay_tip", gamble._enter_battle_dlg.transform);
         gamble._enemy_objs = new List<GameObject>(GameScene.EnemyPrefabs);
         FillIn(gamble, dlg);
@@ -372,7 +372,7 @@ public static class GameDialogs
     static void BuildSpriteSpring(Transform ui)
     {
         SpriteSpringControl spring = Wiring.Make<SpriteSpringControl>("SpriteSpring", ui);
-        GameObject dlg = Hidden("_dlg", spring.transform);
+        GameObject dlg = Wiring.Hidden("_dlg", spring.transform);
         spring._dlg = dlg;
         Transform items = Wiring.Child("_drop_spring_items", dlg.transform).transform;
         spring._drop_spring_items = new DropSpringItemControl[3];
@@ -381,23 +381,23 @@ public static class GameDialogs
             DropSpringItemControl item = Wiring.Make<DropSpringItemControl>("Item" + i, items);
             item._star_shows = Objects(Textures("_star_shows", item.transform, 5));
             item._refreshing = Wiring.Make<UIWidget>("_refreshing", item.transform).gameObject;
-            item._equipment_select_dlg = Hidden("_equipment_select_dlg", item.transform);
+            item._equipment_select_dlg = Wiring.Hidden("_equipment_select_dlg", item.transform);
             item._equipment_select_parent = Grid("_equipment_select_parent", item._equipment_select_dlg.transform);
             item._equipment_select_obj = EquipmentItem;
             Wiring.Fill(item);
             spring._drop_spring_items[i] = item;
         }
-        spring._forbid_touch_mask = Hidden("_forbid_touch_mask", spring.transform);
-        spring._no_count_tip = Hidden("_no_count_tip", dlg.transform);
-        spring._no_count_confirm = Hidden("_no_count_confirm", dlg.transform);
-        spring._no_count_connecting = Hidden("_no_count_connecting", dlg.transform);
+        spring._forbid_touch_mask = Wiring.Hidden("_forbid_touch_mask", spring.transform);
+        spring._no_count_tip = Wiring.Hidden("_no_count_tip", dlg.transform);
+        spring._no_count_confirm = Wiring.Hidden("_no_count_confirm", dlg.transform);
+        spring._no_count_connecting = Wiring.Hidden("_no_count_connecting", dlg.transform);
         FillIn(spring, dlg);
     }
 
     static void BuildOption(Transform ui)
     {
         OptionControl option = Wiring.Make<OptionControl>("Option", ui);
-        GameObject dlg = Hidden("_option_dlg", option.transform);
+        GameObject dlg = Wiring.Hidden("_option_dlg", option.transform);
         option._option_dlg = dlg;
         // The on-screen control (the HUD's joystick) is hidden by the "hide control" toggle; the CnControls
         // joystick's base is shown or hidden by the control scheme.
@@ -406,33 +406,33 @@ public static class GameDialogs
         option._joystick.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(150, 150);
         // Set up as scheme 1 (fixed), the one OptionControl starts with.
         option._joystick.MoveBase = option._joystick.SnapsToFinger = false;
-        option._control_choose_dlg = Hidden("_control_choose_dlg", option.transform);
-        option._control_selections = new[] { Hidden("Control1", option._control_choose_dlg.transform), Hidden("Control2", option._control_choose_dlg.transform) };
-        option._tutorial_dlg = Hidden("_tutorial_dlg", option.transform);
+        option._control_choose_dlg = Wiring.Hidden("_control_choose_dlg", option.transform);
+        option._control_selections = new[] { Wiring.Hidden("Control1", option._control_choose_dlg.transform), Wiring.Hidden("Control2", option._control_choose_dlg.transform) };
+        option._tutorial_dlg = Wiring.Hidden("_tutorial_dlg", option.transform);
         Transform menus = Wiring.Child("_tutorial_menus", option._tutorial_dlg.transform).transform;
         option._tutorial_menus = new TutorialMenuItemControl[6];
         for (int i = 0; i < option._tutorial_menus.Length; i++)
         {
             TutorialMenuItemControl menu = Wiring.Make<TutorialMenuItemControl>("Page" + i, menus);
-            menu._related_obj = Hidden("Page" + i + "Content", option._tutorial_dlg.transform);
+            menu._related_obj = Wiring.Hidden("Page" + i + "Content", option._tutorial_dlg.transform);
             Wiring.Fill(menu);
             menu._sel.SetActive(false);
             option._tutorial_menus[i] = menu;
         }
         // The first page is the one showing when the dialog opens.
         option._tutorial_menus[0].SetSelected(true);
-        option._duihuan_dlg = Hidden("_duihuan_dlg", option.transform);
-        option._duihuan_waiting = Hidden("_duihuan_waiting", option._duihuan_dlg.transform);
+        option._duihuan_dlg = Wiring.Hidden("_duihuan_dlg", option.transform);
+        option._duihuan_waiting = Wiring.Hidden("_duihuan_waiting", option._duihuan_dlg.transform);
         option._duihuan_input = Wiring.Make<UIInput>("_duihuan_input", option._duihuan_dlg.transform);
         option._duihuan_input.label = Wiring.Make<UILabel>("Label", option._duihuan_input.transform);
-        option._reddot = Hidden("_reddot", option.transform);
+        option._reddot = Wiring.Hidden("_reddot", option.transform);
         FillIn(option, dlg);
     }
 
     static void BuildJiTan(Transform ui)
     {
         OpenJiTanControl jitan = Wiring.Make<OpenJiTanControl>("OpenJiTan", ui);
-        GameObject dlg = Hidden("_jitan_dlg", jitan.transform);
+        GameObject dlg = Wiring.Hidden("_jitan_dlg", jitan.transform);
         jitan._jitan_dlg = dlg;
         jitan._item_draws = Textures("_item_draws", dlg.transform, 3);
         jitan._item_names = new UILabel[3];
@@ -455,7 +455,7 @@ public static class GameDialogs
             hero._hero_index = i;
             hero._id = "storeitem_hero" + i;
             hero._cost = HeroCost;
-            hero._unlocked_btn = Hidden("_unlocked_btn", hero.transform);
+            hero._unlocked_btn = Wiring.Hidden("_unlocked_btn", hero.transform);
             Wiring.Fill(hero);
             hero._discount_sign.SetActive(false);
         }
@@ -477,7 +477,7 @@ public static class GameDialogs
         }
 
         HeroSkillPreviewControl preview = Wiring.Make<HeroSkillPreviewControl>("HeroSkillPreview", ui);
-        GameObject dlg = Hidden("_preview_dlg", preview.transform);
+        GameObject dlg = Wiring.Hidden("_preview_dlg", preview.transform);
         preview._preview_dlg = dlg;
         preview._skill_item_obj = SkillItemPreview;
         preview._skill_list_parent = Grid("_skill_list_parent", dlg.transform);
@@ -583,13 +583,6 @@ public static class GameDialogs
         for (int i = 0; i < textures.Length; i++)
             objects[i] = textures[i].gameObject;
         return objects;
-    }
-
-    static GameObject Hidden(string name, Transform parent)
-    {
-        GameObject go = Wiring.Child(name, parent);
-        go.SetActive(false);
-        return go;
     }
 
     static Texture2D Tex(string name)

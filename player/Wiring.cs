@@ -23,6 +23,14 @@ public static class Wiring
         return go;
     }
 
+    // A child that starts hidden, as a closed dialog.
+    public static GameObject Hidden(string name, Transform parent)
+    {
+        GameObject go = Child(name, parent);
+        go.SetActive(false);
+        return go;
+    }
+
     public static T Fill<T>(T c) where T : Component
     {
         for (Type t = c.GetType(); t != null && t.Assembly == typeof(DataControl).Assembly; t = t.BaseType)
