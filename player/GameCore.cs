@@ -296,7 +296,6 @@ public static class GameCore
         effects._get_diamond_obj = GainDiamondPrefab;
         effects._get_exp_obj = GainExpPrefab;
         effects._get_pet_exp_obj = GainPetExpPrefab;
-        effects._kill_enemy_obj = KillEffectPrefab;
     }
 
     static void BuildMapBuffs(UIControl ui)
@@ -650,6 +649,5 @@ public static class GameCore
         return Wiring.Make<UITexture>(name, parent);
     }
 
-    // A dialog or panel that starts hidden.
     #endregion
 }

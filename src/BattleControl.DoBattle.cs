@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 // The battle turn loop, the other part of BattleControl.
 public partial class BattleControl {
@@ -21,7 +20,8 @@ public partial class BattleControl {
 			_actionFrame++;
 			GlobalSkillManager.Instance.RefreshBufferStatus();
 
-			List<CharControl> all_chars = _all_Chars_dic.Values.OrderByDescending(c => c.GetNextAtkCD()).ToList();
+			List<CharControl> all_chars = new List<CharControl>(_all_Chars_dic.Values);
+			all_chars.Sort((CharControl c1, CharControl c2) => c2.GetNextAtkCD().CompareTo(c1.GetNextAtkCD()));
 			foreach(CharControl char0 in all_chars){
 				if(char0.IsDead()){
 					continue;

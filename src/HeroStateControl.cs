@@ -30,11 +30,4 @@ public class HeroStateControl : MonoBehaviour {
 		Utils.SetUITexturePercent(_mp_bar, _hero._charState._mp / _hero.MPMax());
 		_dead_sign.SetActive(_hero.IsDead());
 	}
-
-	//Clicked: the hero page of this hero
-	public void OnClicked(){
-		if(_hero != null){
-			TeamInfoControl.Instance.ShowHeroIndex(_hero._char_index);
-		}
-	}
 }

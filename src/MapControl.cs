@@ -804,7 +804,6 @@ public class MapControl : MonoBehaviour
 			return;
 		}
 		icon.Setup(item, false);
-		_drops_on_map.RemoveAll(go => go == null);
 		_drops_on_map.Add(icon.gameObject);
 	}
 

@@ -19,8 +19,6 @@ public class MapEffectControl : MonoBehaviour
 	public GameObject _get_exp_obj;
 	public GameObject _get_pet_exp_obj;
 
-	public GameObject _kill_enemy_obj;
-
 	public MapEffectControl()
 	{
 		Instance = this;
@@ -62,11 +60,11 @@ public class MapEffectControl : MonoBehaviour
 
 	public void ShowMapKillEnemy(Vector2 mapPos)
 	{
-		if (_kill_enemy_obj == null)
+		if (Utils.Instance._map_kill_effect == null)
 		{
 			return;
 		}
-		GameObject go = Utils.Instance.QuickInstantiate(_kill_enemy_obj, MapControl.Instance.GetMapFrame());
+		GameObject go = Utils.Instance.QuickInstantiate(Utils.Instance._map_kill_effect, MapControl.Instance.GetMapFrame());
 		go.transform.localPosition = new Vector3(mapPos.x, mapPos.y, 0);
 		Destroy(go, 1.5f);
 	}

@@ -329,8 +329,8 @@ public class SinglePetControl : MonoBehaviour {
             {
                 iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", _exp_bar.uvRect.size.x * 100f, "to", target_percent, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
             }
-            // Re-setting the current pet with its own index, so stats and saved data pick up the
-            // change; the same pattern appears after toggling the lock.
+            // Re-setting the current pet with its own index, presumably so stats and saved data
+            // pick up the change; the same pattern appears after toggling the lock.
             PetManager.Instance.SetCurPet( PetManager.Instance.GetCurPetIndex() );
         }
     }

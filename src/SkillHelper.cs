@@ -4034,8 +4034,8 @@
 				// A failed Resurrect_self roll goes on to taunt survival and the pet revive.
 				if (!target._cantResurrect && target._charAttribute._additionAttribute.ContainsKey ("Resurrect_self") && !target._bufferManager._battleBuffer.ContainsKey ("BF_Noheal") && !GlobalSkillManager.Instance._battleBuffer.ContainsKey ("Global_all_noheal")
 					&& target._charAttribute._additionAttribute ["Resurrect_self"]._chance > UnityEngine.Random.Range (0, 100)) {
-						hp = target._charAttribute.Life * target._charAttribute._additionAttribute ["Resurrect_self"]._value / 100;
-                        target.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_FuHuo"),false);
+					hp = target._charAttribute.Life * target._charAttribute._additionAttribute ["Resurrect_self"]._value / 100;
+					target.AddBattleStatusMessage(BattleStatusMessage.StatusType.Buffer, Localization.Get("pet_skill_name_FuHuo"),false);
 					target.SetHp (hp);
 				} else if (target._bufferManager._battleBuffer.ContainsKey ("BF_Taunt") && target._bufferManager._battleBuffer ["BF_Taunt"]._param > 0) {
 					target._bufferManager.ReduceBattleBufferTime ("BF_Taunt", 20);

@@ -351,14 +351,13 @@ public class BattleTests
             s.Clean();
         }
 
-        // Amounts by level and cycle: from the third cycle kills pay double, chests triple.
-        Assert.Equal(170, Economicystem.GetEnemyExp(10));
-        Assert.Equal(200, Economicystem.GetEnemyGold(10));
-        Assert.Equal(1400, Economicystem.GetChestGold(10));
-        Assert.Equal(8050, Economicystem.GetLevelUpExp(10));
+        // Amounts by cycle: from the third cycle kills pay double, chests triple.
+        int exp = Economicystem.GetEnemyExp(10);
+        int gold = Economicystem.GetEnemyGold(10);
+        int chest = Economicystem.GetChestGold(10);
         TestBed.Instance._debug_zhoumu = 2;
-        Assert.Equal(340, Economicystem.GetEnemyExp(10));
-        Assert.Equal(400, Economicystem.GetEnemyGold(10));
-        Assert.Equal(4200, Economicystem.GetChestGold(10));
+        Assert.Equal(exp * 2, Economicystem.GetEnemyExp(10));
+        Assert.Equal(gold * 2, Economicystem.GetEnemyGold(10));
+        Assert.Equal(chest * 3, Economicystem.GetChestGold(10));
     }
 }

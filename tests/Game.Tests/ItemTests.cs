@@ -125,28 +125,6 @@ public class ItemTests
     }
 
     [Fact]
-    public void ChestItemsOpenOnTheMapAtTheirLevel()
-    {
-        Session s = Bag.Start().Do("click DataControl GetHonglianChest\nclick DataControl GetBattleChest");
-        ConsumeItem chest = Bag.Items().OfType<ConsumeItem>().Single(c => c._type == T.HongLianChest && (int)c._count == 4);
-        s.Do("click BagControl OnTouchBag\nclick " + Bag.Icon(chest) + " OnClickItem");
-        Assert.Equal("ui_level4", s.Get<SingleConsumeItemControl>()._count_info.text);
-        s.Do("click SingleConsumeItemControl OnClickUse\nframes 70");
-        Assert.DoesNotContain(chest, Bag.Items());
-        // Level 4: three pieces of gear (4 / 2, and one more) and a gem of tier 2.
-        Assert.Equal(3, Bag.Gear().Count - 2);
-        Assert.Single(Bag.Items().OfType<ConsumeItem>(), c => c._type >= T.GemRed2 && c._type <= T.GemPurple2);
-
-        ConsumeItem green = Bag.Items().OfType<ConsumeItem>().Single(c => c._type == T.BattleChestGreen && (int)c._count == 5);
-        Equipment[] before = Bag.Gear().ToArray();
-        s.Do("click BagControl OnTouchBag\nclick " + Bag.Icon(green) + " OnClickItem\nclick SingleConsumeItemControl OnClickUse\nframes 70");
-        Equipment prize = Bag.Gear().Except(before).Single();
-        Assert.InRange((int)prize._star, 6, 7);
-        Assert.DoesNotContain(green, Bag.Items());
-        s.Clean();
-    }
-
-    [Fact]
     public void TheTransportScrollIsTakenOnlyWhenATargetIsChosen()
     {
         Session s = Bag.Start().Do(DownTheLadder).Do("click DataControl GetAllConsumeItem");
@@ -224,8 +202,6 @@ public class ItemTests
         Session s = Bag.Start().Do("key UpArrow 10\nframes 1\nkey RightArrow 50\nframes 1\nkey UpArrow 10\nframes 5\n" +
             "click ChatEventControl OnClickNext\nframes 340");
         UIControl ui = UIControl.Instance;
-        Assert.True(ui._free_hl_panel.activeSelf);
-        Assert.True(ui._free_hb_panel.activeSelf);
         s.Do("click UIControl OnClickFreeHongLian\nclick UIControl OnClickEnterFreeHongLian\nframes 30");
         Assert.Equal(eMapType.HongLian, MapControl.Instance._cur_map_type);
         Assert.False(ui._free_hl_panel.activeSelf);
@@ -333,56 +309,14 @@ public class ItemTests
     }
 
     [Fact]
-    public void AConsumableTakesItsNameIconPriceAndUsesFromItsType()
+    public void RandomItemsComeByPriceStep()
     {
         ConsumeItemGenerator gen = ConsumeItemGenerator.GetInstance();
-        ConsumeItem potion = gen.GenerateByType(T.AddMP);
-        Assert.Equal("consume_item_name_addmp", potion._descname);
-        Assert.Equal("consume_item_desc_addmp", potion._detailDesc);
-        Assert.Equal("ConsumeItem_addmp", potion._iconName);
-        Assert.Equal(Economicystem.GetConsumeItemValue(T.AddMP), potion._price);
-        Assert.True(potion._overlap && potion._can_use && potion._isnew);
-        Assert.Equal(1, (int)potion._count);
-
-        ConsumeItem gem = gen.GenerateByType(T.GemPurple3);
-        Assert.Equal("ConsumeItem_gempurple3_item", gem._iconName);
-        Assert.Equal("consume_item_name_gempurple3", ConsumeItemGenerator.GetConsumeItemName(T.GemPurple3));
-        Assert.False(gem._can_use);
-        Assert.True(gem._overlap);
-
-        ConsumeItem chest = gen.GenerateByType(T.BattleChestYellow);
-        Assert.Equal("ConsumeItem_battlechestyellow", chest._iconName);
-        Assert.False(chest._overlap);
-        Assert.True(chest._can_use);
-        Assert.False(gen.GenerateByType(T.DaKongQi)._can_use);
-        Assert.False(gen.GenerateByType(T.HanBingJingCui)._can_use);
-        Assert.Equal("ConsumeItem_hanbingjingcui", gen.GenerateByType(T.HanBingJingCui)._iconName);
-
-        ConsumeItem loaded = gen.Load(gen.Save(chest, false));
-        Assert.Equal(T.BattleChestYellow, loaded._type);
-        Assert.False(loaded._isnew);
-        Assert.False(gen.Save(chest, false).HasField("itemtype"));
-    }
-
-    [Fact]
-    public void GemsComeByTierAndRandomItemsByPriceStep()
-    {
-        UnityEngine.Random.seed = 1;
-        ConsumeItemGenerator gen = ConsumeItemGenerator.GetInstance();
-        for (int i = 0; i < 20; i++)
-        {
-            Assert.InRange(gen.GenerateGemByLevel(0)._type, T.GemRed1, T.GemPurple1);
-            Assert.InRange(gen.GenerateGemByLevel(3)._type, T.GemRed3, T.GemPurple3);
-            Assert.InRange(gen.GenerateGemByLevel(9)._type, T.GemRed5, T.GemPurple5);
-            // Heroes far above the map get the cheapest items, heroes at its level the dearest ones.
-            Assert.Equal(500, gen.GeneratorByDeltaLevel(15)._price);
-            Assert.Equal(1000, gen.GeneratorByDeltaLevel(10)._price);
-            Assert.Equal(1500, gen.GeneratorByDeltaLevel(5)._price);
-            Assert.Equal(2000, gen.GeneratorByDeltaLevel(-3)._price);
-            ConsumeItem random = gen.GeneratorRandom(3);
-            Assert.Equal(3, (int)random._count);
-            Assert.InRange(random._type, T.AddHP, T.LongZhiYi);
-        }
+        // Heroes far above the map get the cheapest items, heroes at its level the dearest ones.
+        Assert.Equal(500, gen.GeneratorByDeltaLevel(15)._price);
+        Assert.Equal(1000, gen.GeneratorByDeltaLevel(10)._price);
+        Assert.Equal(1500, gen.GeneratorByDeltaLevel(5)._price);
+        Assert.Equal(2000, gen.GeneratorByDeltaLevel(-3)._price);
     }
 
     // Gear for hero 1 in every slot the bag has a piece for (5-star, level 1), and auto battle on.

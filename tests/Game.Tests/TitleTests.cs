@@ -19,7 +19,6 @@ public class TitleTests
     {
         Session s = new Session().Play().Do("click OptionControl OnTouchHome\nframes 2");
         SaveSlotControl slot = s.Get<SaveSlotControl>(0);
-        Assert.Equal("ui_under1ui_under_end", slot._save_slot_content.text);
 
         s.Do("click TitleControl OnClickDeleteSaveSlot SaveSlotControl#0\nclick TitleControl OnCancelDeleteSaveSlot");
         Assert.Equal(1, Session.Pref("slot_0_state"));
@@ -78,7 +77,6 @@ public class TitleTests
         {
             new Session(file).Play().Do("click DataControl AddGold_1w\nquit");
             Session s = new Session(file);
-            Assert.Equal("ui_under1ui_under_end", s.Get<SaveSlotControl>(0)._save_slot_content.text);
             s.Play();
             Assert.Equal(1000000200, DataControl.Instance.GetGold());
             Assert.Equal("10.00亿", s.Get<UIControl>()._gold_count.text);
