@@ -7,6 +7,7 @@
 //   1 warrior (Str):   yongqidaji, wuweidaji, zhendiji (manual, EP)  - the starting hero (DataControl.LoadHeroState)
 //   2 priest (Int):    chengji, zhiliaoshu (heal), shenshengxinxing (manual, EP)
 //   3 paladin (Str):   shenshengzhenji, shenpan, fangyudashi (passive)
+//   4-8:               the skills of hero i % 4; 4, 6, 7 and 8 are the store's heroes (DataControl.UnlockHero)
 // Enemy kinds (GameScene.EnemyPrefabs): 0 a melee fighter (names the map enemy), 1 a caster that heals and carries
 // a fixed item ("Equipment" child, LoadEnemyEquip).
 using System.Collections.Generic;
@@ -75,14 +76,13 @@ public static class GameBattle
 
     public static CharControl[] BuildHeroes()
     {
-        // Scene objects; BuildBattle parks them under BattleControl._outside_parent.
-        return new CharControl[]
-        {
-            Hero(0, CharControl.eCharType.Int, HeroSkills0),
-            Hero(1, CharControl.eCharType.Str, HeroSkills1),
-            Hero(2, CharControl.eCharType.Int, HeroSkills2),
-            Hero(3, CharControl.eCharType.Str, HeroSkills3),
-        };
+        // Scene objects; BuildBattle parks them under BattleControl._outside_parent. Six of them can be unlocked in
+        // play: hero 1 starts, hero 2 joins at the map's NPC and the store sells four.
+        GameObject[][] skills = { HeroSkills0, HeroSkills1, HeroSkills2, HeroSkills3 };
+        CharControl[] heroes = new CharControl[9];
+        for (int i = 0; i < heroes.Length; i++)
+            heroes[i] = Hero(i, i % 2 == 0 ? CharControl.eCharType.Int : CharControl.eCharType.Str, skills[i % 4]);
+        return heroes;
     }
 
     public static GameObject[] EnemyPrefabs()

@@ -474,10 +474,12 @@ public static class GameCore
         map._chats = new ChatEvent[0];
         if (type == eMapType.NormalMaps && index == 1)
         {
-            // Floor 2 talks on the first visit, then starts the guide.
+            // Floor 2 talks on the first visit, then starts the guide and gives a potion and a 3-star piece of
+            // equipment: a gift given once.
             map._chats = Chats("map2", 2);
             MapEventControl events = map.gameObject.AddComponent<MapEventControl>();
-            events._events = new EventItem[] { Event(eEventType.TriggeGuide, 0) };
+            events._events = new EventItem[] { Event(eEventType.TriggeGuide, 0),
+                Event(eEventType.GetItem, (int)ConsumeItem.ConsumeItemType.AddHP), Event(eEventType.GetEquipment, 3) };
         }
         Resources.Register("Map/" + name, map.gameObject);
     }
@@ -492,12 +494,6 @@ public static class GameCore
         hero._hero_index = JoinHeroIndex;
         hero._chats = Chats("npc_hero", 1);
         hero.gameObject.AddComponent<MapEventControl>()._events = new EventItem[] { Event(eEventType.JoinTeam, JoinHeroIndex) };
-
-        // (4,3) a gift: a potion and a 3-star piece of equipment.
-        MapNPCControl gift = Npc(root, "NpcGift", 4, 3, "n" + id + "2" + suffix);
-        gift._chats = Chats("npc_gift", 1);
-        gift.gameObject.AddComponent<MapEventControl>()._events = new EventItem[] {
-            Event(eEventType.GetItem, (int)ConsumeItem.ConsumeItemType.AddHP), Event(eEventType.GetEquipment, 3) };
 
         // (6,3) a transport to floor 50.
         MapNPCControl transport = Npc(root, "NpcTransport", 6, 3, "n" + id + "3" + suffix);

@@ -32,6 +32,8 @@ public static class GameDialogs
     static readonly string[] DiamondIds = { "storeitem_diamond1", "storeitem_diamond6", "storeitem_diamond18", "storeitem_diamond88" };
     static readonly int[] DiamondCosts = { 1, 6, 18, 88 };
     const int HeroCost = 300;
+    // The heroes DataControl.UnlockHero shares between the save slots once bought: 4 and 6 and up.
+    static readonly int[] StoreHeroes = { 4, 6, 7, 8 };
 
     public static void RegisterAssets()
     {
@@ -448,8 +450,8 @@ public static class GameDialogs
         Transform item_page = UIControl.Instance._item_store_menu._related_obj.transform;
         Transform diamond_page = UIControl.Instance._diamond_store_menu._related_obj.transform;
 
-        // Every hero is on sale; the ones the player has show as unlocked (StoreItemHero.RefreshBuyState).
-        for (int i = 0; i < GameScene.Heroes.Length; i++)
+        // The store's heroes; the ones the player has show as unlocked (StoreItemHero.RefreshBuyState).
+        foreach (int i in StoreHeroes)
         {
             StoreItemHero hero = Wiring.Make<StoreItemHero>("Hero" + i, hero_page);
             hero._hero_index = i;

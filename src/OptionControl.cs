@@ -301,6 +301,7 @@ public class OptionControl : MonoBehaviour
 		{
 			_duihuan_btn.SetActive(false);
 		}
+		RefreshShareRedDot();
 	}
 
 

@@ -76,10 +76,11 @@ public class MapTests
         s.Clean();
     }
 
+    // Floor 2's first-visit talk gives a potion and a 3-star piece once: neither a reload nor a return gives more.
     [Fact]
-    public void TheGiftNpcsDropsReachTheBag()
+    public void TheFloorsGiftIsGivenOnceAcrossAReload()
     {
-        Session s = new Session().Play().Do(Walk("U1 R3 U1") + "frames 5\nclick ChatEventControl OnClickNext\nframes 5");
+        Session s = new Session().Play().Do(Walk("U7 R7") + "frames 40\nclick ChatEventControl OnClickNext\nclick ChatEventControl OnClickNext\nframes 40");
         Assert.Equal("0,1,2,3", Session.PrefText("slot_0_bag_state"));
         Assert.Contains("\"itemtype\":2", Session.PrefText("slot_0_bag_item2"));
         Assert.Contains("\"star\":3", Session.PrefText("slot_0_bag_item3"));

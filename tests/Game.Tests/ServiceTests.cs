@@ -15,7 +15,10 @@ public class ServiceTests
     [Fact]
     public void SharingGivesFortyDiamondsOnceADay()
     {
-        Session s = new Session().Play().Do("click OptionControl OnTouchOptionWeixin\nframes 3");
+        Session s = new Session().Play();
+        Assert.True(s.Get<OptionControl>()._reddot.activeSelf);
+        s.Do("click OptionControl OnTouchOptionWeixin\nframes 3");
+        Assert.False(s.Get<OptionControl>()._reddot.activeSelf);
         Assert.Equal(40, Session.Pref("diamond"));
         Assert.Equal(Today(), Session.Pref("lastshare"));
         Assert.Equal("40", s.Get<UIControl>()._diamond_count.text);
