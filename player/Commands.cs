@@ -1,4 +1,4 @@
-// The player's commands: click, frames, key, show, prefs, quit.
+// The player's commands: click, frames, key, touch, swipe, set, show, prefs, quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +27,20 @@ public static class Commands
                 Input.SetKey(key, true);
                 Engine.RunFrames(words.Count > 2 ? int.Parse(words[2], CultureInfo.InvariantCulture) : 1);
                 Input.SetKey(key, false);
+                break;
+            case "touch":
+                Input.mousePosition = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f);
+                Input.SetMouseButton(0, true);
+                Engine.RunFrames(words.Count > 3 ? int.Parse(words[3], CultureInfo.InvariantCulture) : 1);
+                Input.SetMouseButton(0, false);
+                break;
+            case "swipe":
+                FingerGestures.SwipeDirection dir = (FingerGestures.SwipeDirection)Enum.Parse(typeof(FingerGestures.SwipeDirection), words[1]);
+                Engine.Post(delegate { FingerGestures.RaiseSwipe(Input.mousePosition, dir, 1f); });
+                Engine.RunFrames(1);
+                break;
+            case "set":
+                Set(Find(words[1]), words[2], words[3]);
                 break;
             case "show":
                 Console.Write(Show(Find(words[1])));
@@ -91,6 +105,9 @@ public static class Commands
         throw new ArgumentException("no component type " + name);
     }
 
+    // The payment plug-in's answer and the credit it leads to: only the plug-in calls them, no button does.
+    static readonly string[] PaymentAnswers = { "PluginManager.PayResult", "Utils.OnBuySuccess" };
+
     // Calls the handler as an NGUI button does: in the next frame, before Update. An argument is an int, float,
     // bool or string, "Type#n" for a component, or the name of a showing object.
     public static void Click(string spec, string method, List<string> args)
@@ -107,6 +124,8 @@ public static class Commands
         }
         if (m == null)
             throw new ArgumentException(target.GetType().Name + " has no " + method + " taking " + args.Count + " arguments");
+        if (Array.IndexOf(PaymentAnswers, m.DeclaringType.Name + "." + method) >= 0)
+            throw new ArgumentException(m.DeclaringType.Name + "." + method + " is the payment plug-in's answer, not a button");
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0; i < ps.Length; i++)
@@ -120,6 +139,15 @@ public static class Commands
                 Console.WriteLine("  = " + r);
         });
         Engine.RunFrames(1);
+    }
+
+    // Sets a component's value as the inspector does: a public field holding a bool, int, float or string.
+    static void Set(Component target, string field, string value)
+    {
+        FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public);
+        if (f == null || !(f.FieldType.IsPrimitive || f.FieldType == typeof(string)))
+            throw new ArgumentException(target.GetType().Name + " has no inspector value " + field);
+        f.SetValue(target, Parse(value, f.FieldType));
     }
 
     static object Parse(string s, Type type)

@@ -86,7 +86,9 @@ public static class GameCore
         data._ui_control = ui.gameObject;
         Wiring.Fill(data);
 
+        // The joystick sits in the bottom left corner of the 1280 x 720 screen, away from the player at its centre.
         Transform joystick = Wiring.Child("JoyStick", ui._bottom_part.transform.parent).transform;
+        joystick.localPosition = new Vector3(-500f, -220f, 0f);
         BuildUtils(ui, joystick);
 
         MapControl map = BuildMap(ui);

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UICamera: the camera that sees the UI, and whether the pointer is over a UI element
-// (set by the host, as touches and clicks come from it).
+// Stand-in for NGUI's UICamera: the camera that sees the UI, and whether the pointer is over a UI element (false:
+// the host's touches land on the map, and its buttons are pressed by calling their handlers).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour

@@ -58,9 +58,10 @@ namespace UnityEngine
 
     public class BoxCollider : Collider { }
 
-    // The UI camera maps screen points to world points one to one.
+    // The UI camera: a screen point (pixels from the bottom left) maps to the world with the screen's centre at the
+    // origin, one pixel a unit.
     public class Camera : Behaviour
     {
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
+        public Vector3 ScreenToWorldPoint(Vector3 p) { return new Vector3(p.x - Screen.width / 2f, p.y - Screen.height / 2f, p.z); }
     }
 }

@@ -40,7 +40,7 @@ public class HeroTests
         Assert.Equal("hero_name_1", team._name.text);
         s.Do("click TeamInfoControl ShowPre");
         Assert.Equal("hero_name_2", team._name.text);
-        FingerGestures.RaiseSwipe(Vector2.zero, FingerGestures.SwipeDirection.Left, 1f);
+        s.Do("swipe Left");
         Assert.Equal("hero_name_1", team._name.text);
 
         s.Do("click TeamInfoControl ShowAttrPage");

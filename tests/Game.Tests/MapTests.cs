@@ -84,6 +84,25 @@ public class MapTests
         Assert.Equal("0,1,2,3", Session.PrefText("slot_0_bag_state"));
         Assert.Contains("\"itemtype\":2", Session.PrefText("slot_0_bag_item2"));
         Assert.Contains("\"star\":3", Session.PrefText("slot_0_bag_item3"));
+
+        s.Do("click OptionControl OnTouchHome\nframes 2").Play().Do(Walk("R1 L1") + "frames 40\n" + Walk("L1 R1") + "frames 40");
+        Assert.Equal(1, MapControl.Instance._cur_map_index);
+        Assert.False(s.Get<ChatEventControl>()._chat_parent.activeInHierarchy);
+        Assert.Equal("0,1,2,3", Session.PrefText("slot_0_bag_state"));
+        s.Clean();
+    }
+
+    // A tap on the map walks the player to that point; a press on the joystick in the corner steers it.
+    [Fact]
+    public void ATapWalksToThePointAndTheJoystickSteers()
+    {
+        Session s = new Session().Play().Do("touch 840 360\nframes 30");
+        Assert.Equal(new Vector3(300, 100, 0), PlayerAt(s));
+        Assert.False(s.Get<PlayerControl>()._mouse_sign.activeSelf);
+
+        // The joystick's centre is at (140, 140) on the screen: a press 100 above it walks up for 20 frames.
+        s.Do("touch 140 240 20\nframes 10");
+        Assert.Equal(new Vector3(300, 300, 0), PlayerAt(s));
         s.Clean();
     }
 

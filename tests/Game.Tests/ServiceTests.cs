@@ -42,12 +42,31 @@ public class ServiceTests
         s.Clean();
     }
 
+    // A purchase completes only on the payment plug-in's answer: no command makes that answer or its credit.
     [Fact]
-    public void WatchingAnAdGivesFiveDiamonds()
+    public void NoCommandCompletesAPurchaseThePlugInRefused()
     {
-        Session s = new Session().Play().Do("click UIControl ShowAd\nclick UIControl PlayAd\nframes 3");
-        Assert.Equal(5, Session.Pref("diamond"));
-        Assert.False(s.Get<UIControl>()._showad_dlg.activeSelf);
+        Session s = new Session().Play();
+        Assert.Throws<ArgumentException>(() => s.Do("click Utils OnBuySuccess m2_88yuan"));
+        s.Do("click UIControl OnClickStoreOpen\nclick StoreItemDiamond#3 OnClickBuy\nframes 3");
+        Assert.Throws<ArgumentException>(() => s.Do("click PluginManager PayResult m2_88yuan"));
+        Assert.Equal(0, Session.Pref("diamond", 0));
+        s.Clean();
+    }
+
+    // TestBed's switch, set as the inspector does, makes a won battle offer an ad; watching it gives five diamonds.
+    [Fact]
+    public void AWonBattleOffersAnAdAndWatchingItGivesFiveDiamonds()
+    {
+        Session s = new Session().Play().Do("set TestBed _debug_always_dropAd true\nset TestBed _debug_directwin true\n" +
+            MapTests.Walk("U3 R1 U1") + "frames 120");
+        UIControl ui = s.Get<UIControl>();
+        Assert.True(ui._ad_panel.activeSelf);
+        int diamonds = Session.Pref("diamond", 0);
+        s.Do("click UIControl ShowAd\nclick UIControl PlayAd\nframes 3");
+        Assert.Equal(diamonds + 5, Session.Pref("diamond"));
+        Assert.False(ui._showad_dlg.activeSelf);
+        Assert.False(ui._ad_panel.activeSelf);
         s.Clean();
     }
 
