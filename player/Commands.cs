@@ -105,7 +105,8 @@ public static class Commands
         throw new ArgumentException("no component type " + name);
     }
 
-    // The payment plug-in's answer and the credit it leads to: only the plug-in calls them, no button does.
+    // The payment plug-in's answer and the credit it leads to: only the plug-in calls them, no button does. Nor
+    // does a button call the engine's members of every component (SendMessage, Invoke, ...), which reach them by name.
     static readonly string[] PaymentAnswers = { "PluginManager.PayResult", "Utils.OnBuySuccess" };
 
     // Calls the handler as an NGUI button does: in the next frame, before Update. An argument is an int, float,
@@ -124,6 +125,8 @@ public static class Commands
         }
         if (m == null)
             throw new ArgumentException(target.GetType().Name + " has no " + method + " taking " + args.Count + " arguments");
+        if (m.DeclaringType.IsAssignableFrom(typeof(MonoBehaviour)))
+            throw new ArgumentException(method + " is the engine's, not a button's");
         if (Array.IndexOf(PaymentAnswers, m.DeclaringType.Name + "." + method) >= 0)
             throw new ArgumentException(m.DeclaringType.Name + "." + method + " is the payment plug-in's answer, not a button");
         ParameterInfo[] ps = m.GetParameters();

@@ -50,6 +50,8 @@ public class ServiceTests
         Assert.Throws<ArgumentException>(() => s.Do("click Utils OnBuySuccess m2_88yuan"));
         s.Do("click UIControl OnClickStoreOpen\nclick StoreItemDiamond#3 OnClickBuy\nframes 3");
         Assert.Throws<ArgumentException>(() => s.Do("click PluginManager PayResult m2_88yuan"));
+        Assert.Throws<ArgumentException>(() => s.Do("click PluginManager SendMessage PayResult m2_88yuan"));
+        Assert.Throws<ArgumentException>(() => s.Do("click Utils SendMessage OnBuySuccess m2_18yuan"));
         Assert.Equal(0, Session.Pref("diamond", 0));
         s.Clean();
     }
