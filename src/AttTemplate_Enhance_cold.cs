@@ -29,6 +29,6 @@ public class AttTemplate_Enhance_cold:EquipmentAttTemplate
 	}
 	public override float GetGs(EquipmentAtt equipmentAtt, int level)
 	{
-		return equipmentAtt._value * 1f;
+		return equipmentAtt._value * 100f;
 	}
 }
