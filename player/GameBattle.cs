@@ -119,6 +119,7 @@ public static class GameBattle
             action.gameObject.SetActive(false);
             battle._battle_actions[i] = action;
         }
+        battle._battle_actions[0]._name.text = "attack";
         battle._escape_btn = Wiring.Child("_escape_btn", bar);
         battle._actionbar_hero_icon = Tex("_actionbar_hero_icon", bar, null);
         battle._actionbar_hero_hp = Wiring.Make<UILabel>("_actionbar_hero_hp", bar);

@@ -736,6 +736,7 @@ public partial class BattleControl : MonoBehaviour {
 
 		//attack
 		_battle_actions[index].Setup(null, null, BattleActionControl.CantCastReason.None, BattleActionControl.CostType.Mp, false);
+		index++;
 
 		//skill
 		bool forbid_magic;

@@ -81,9 +81,9 @@ public class BattleTests
         UnityEngine.Random.seed = 4;
         s.Play().Do(ToEnemy);
         UntilHerosTurn(s);
-        BattleActionControl attack = s.Get<BattleActionControl>(0);
-        // Slot 0 holds the hero's first skill, its basic attack.
-        Assert.Equal("skill_name_yongqidaji", attack.GetSkill()._name);
+        // Slot 0 is the attack, which leaves the skill to the hero; the first skill follows it.
+        Assert.Null(s.Get<BattleActionControl>(0).GetSkill());
+        Assert.Equal("skill_name_yongqidaji", s.Get<BattleActionControl>(1).GetSkill()._name);
         float life = 0;
         foreach (CharControl e in Enemies())
             life += e._charState._hp;
