@@ -172,8 +172,6 @@ public class BufferManager
 					// and Life 1000 this is 10 * 3 * 1000 / 100 / 20 = 15.
 					float value = buffer._value  * delta * _self._charAttribute.Life / 100 / 20;
 					value = Mathf.Max(1, value);
-					_self.SetHp(_self._charState._hp + value);
-					
 					if (SkillHelper.Instance.SetHp(_self, _self._charState._hp + value))
 					{
 						_self.AddBattleStatusMessage(BattleStatusMessage.StatusType.Heal, "+ " + Utils.GetBattleNumberStr(value));

@@ -121,4 +121,17 @@ public class SlipTests
         Assert.Equal(Color.white, draw.color);
         s.Clean();
     }
+
+    [Fact]
+    public void AHealingAuraHealsOnceATick()
+    {
+        Session s = new Session().Play().Do(ToEnemy);
+        CharControl hero = FightingHero();
+        hero.SetHp(10);
+        // Three frames since the last tick: 10 percent of Life over 20 frames, three times.
+        hero._bufferManager.AddBattleLightring(new BattleBuffer { key = "BF_Heal", _value = 10, _lastFrame = BattleControl.Instance._actionFrame - 3 });
+        hero._bufferManager.RefreshLightringStatus();
+        Assert.Equal(10 + Mathf.Max(1, hero._charAttribute.Life * 3 / 200), hero._charState._hp, 3);
+        s.Clean();
+    }
 }
