@@ -88,7 +88,7 @@ public class CharState {
         bool isLevelUp = false;
         // Can gain several levels in one call. Each level spends its cost and grants one skill
         // point, and leftover experience carries over.
-        while (_exp >= LevelUpExp())
+        while (_level < DataControl.Instance._maxLevel && _exp >= LevelUpExp())
         {
             _exp -= LevelUpExp();
             _level++;

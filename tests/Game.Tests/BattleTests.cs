@@ -127,6 +127,12 @@ public class BattleTests
         Assert.Equal(1, Session.Pref("slot_0_kill_enemy_count"));
         Assert.Single(Engine.FindComponents(typeof(MapChestControl)).FindAll(c => ((MapChestControl)c)._auto_open));
         Assert.Equal(10, Session.Pref("cur_bc_point"));
+
+        // A gain far beyond the level cap stops at it, with one level's skill point.
+        Hero._charState._level = DataControl.Instance._maxLevel - 1;
+        Hero._charState.AddExp(100000000);
+        Assert.Equal(DataControl.Instance._maxLevel, (int)Hero._charState._level);
+        Assert.Equal(2, (int)Hero._charState._skill_point);
         s.Clean();
     }
 
