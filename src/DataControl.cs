@@ -1538,6 +1538,7 @@ public class DataControl : MonoBehaviour {
 		DeleteKey(prefix + "hasmapkey", false);
 		DeleteKey(prefix + "game_progress", false);
 		DeleteKey(prefix + "gold", false);
+		DeleteKey(prefix + "material", false);
 
 		DeleteKey(prefix + "runestone", false);
 		DeleteKey(prefix + "rune_red", false);
@@ -1545,6 +1546,8 @@ public class DataControl : MonoBehaviour {
 		DeleteKey(prefix + "rune_blue", false);
 		DeleteKey(prefix + "cur_map_index", false);
 		DeleteKey(prefix + "last_map_index", false);
+		DeleteKey(prefix + "reached_map_index", false);
+		DeleteKey(prefix + "cur_hanbing_map_index", false);
 		DeleteKey(prefix + "trainLevel", false);
 		DeleteKey(prefix + "bossLevel", false);
 		DeleteKey(prefix + "recovercount", false);
@@ -1603,6 +1606,8 @@ public class DataControl : MonoBehaviour {
 
 		DeleteKey(prefix + "gamble_discount_time", false);
 		DeleteKey(prefix + "max_gamble_discount_time", false);
+		DeleteKey(prefix + "sprite_spring_progress", false);
+		DeleteKey(prefix + "hero_awaken_unlocked", false);
 	}
 
 	/// <summary>

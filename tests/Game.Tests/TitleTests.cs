@@ -17,7 +17,7 @@ public class TitleTests
     [Fact]
     public void DeletingASlotAsksFirstAndCancelKeepsIt()
     {
-        Session s = new Session().Play().Do("click OptionControl OnTouchHome\nframes 2");
+        Session s = new Session().Play().Do("click DataControl AddGold_1w\nclick OptionControl OnTouchHome\nframes 2");
         SaveSlotControl slot = s.Get<SaveSlotControl>(0);
 
         s.Do("click TitleControl OnClickDeleteSaveSlot SaveSlotControl#0\nclick TitleControl OnCancelDeleteSaveSlot");
@@ -29,6 +29,7 @@ public class TitleTests
         Assert.Equal("ui_unused", slot._save_slot_content.text);
         Assert.False(slot._delete_btn.activeSelf);
         Assert.Null(Session.PrefText("slot_0_bag_state"));
+        Assert.Equal(-1, Session.Pref("slot_0_material"));
     }
 
     [Fact]
