@@ -64,6 +64,9 @@ public class EquipmentItemControl : MonoBehaviour {
 
     private int _hero_index = -1;
 
+    private string _select_label_text = null;
+    private Color _select_label_color = Color.white;
+
     public GameObject _select_notify_target = null;
 	// Use this for initialization
 	void Start () {
@@ -99,10 +102,6 @@ public class EquipmentItemControl : MonoBehaviour {
         }
 		
         
-        // Refresh runs before the buttons are hidden, so its level-up enable pass sees the
-        // previous activeSelf. It runs again after forging or saving.
-        Refresh();
-
         _btn_sell.SetActive(false);
         _btn_buy.SetActive(false);
         _btn_select.SetActive(false);
@@ -140,6 +139,21 @@ public class EquipmentItemControl : MonoBehaviour {
 
             case EquipmentItemShowType.Select:
                 _btn_select.SetActive(true);
+                _btn_select.GetComponent<UIButton>().isEnabled = true;
+                UILabel sl = _btn_select.GetComponentInChildren<UILabel>();
+                if (sl != null)
+                {
+                    if (_select_label_text == null)
+                    {
+                        _select_label_text = sl.text;
+                        _select_label_color = sl.color;
+                    }
+                    else
+                    {
+                        sl.text = _select_label_text;
+                        sl.color = _select_label_color;
+                    }
+                }
                 _level.color = new Color(0.6f, 0.6f, 0.6f);
                 // The selected hero cannot wear gear above its own level unless that hero is level
                 // 90 or higher. For example, level-60 gear on a level-50 hero disables the button.
@@ -181,6 +195,10 @@ public class EquipmentItemControl : MonoBehaviour {
                 break;
 
         }
+
+        // Refresh runs after the buttons are shown, so its level-up enable pass sees the
+        // current activeSelf. It runs again after forging or saving.
+        Refresh();
 
     }
 
