@@ -145,22 +145,12 @@ public class OptionControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Also starts or stops background music as a side effect; the saved flag is the inverse of the
-	/// toggle.
+	/// The saved flag is the inverse of the toggle.
 	/// </summary>
 	public IEnumerator OnChangeFreeDiamond()
 	{		
 		_freediamond = !_freediamond;
 		_freediamond_inside.SetActive(_freediamond);
-
-		if(_freediamond)
-		{
-			SoundManager.Instance.ResumeBackGround();
-		}
-		else
-		{
-			SoundManager.Instance.StopBackGround();
-		}
 
 		DataControl.Instance.SetNeverShowFreeDiamond(!_freediamond);
 
