@@ -302,8 +302,8 @@ public class SinglePetControl : MonoBehaviour {
                 _lv.text = Localization.Get("ui_level") + pet.Level;
                 // On level up the bar first animates to full, then, after a 0.25 s delay, from 0
                 // to the new level's percent; both tweens call OnExpWidthUpdate.
-                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", _exp_bar.uvRect.size.x * 100f, "to", 100, "time", 0.25f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
-                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", 0, "to", target_percent, "time", 0.25f, "delay", 0.25f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
+                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", _exp_bar.uvRect.size.x * 100f, "to", 100f, "time", 0.25f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
+                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", 0f, "to", (float)target_percent, "time", 0.25f, "delay", 0.25f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
                 if (pet.Level >= pet.GetMaxLevel())
                 {
                     // Same rule as Setup: pets below 5 stars can merge once maxed, a 5-star pet
@@ -327,7 +327,7 @@ public class SinglePetControl : MonoBehaviour {
             }
             else
             {
-                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", _exp_bar.uvRect.size.x * 100f, "to", target_percent, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
+                iTween.ValueTo(this.gameObject, iTween.Hash(new object[] { "from", _exp_bar.uvRect.size.x * 100f, "to", (float)target_percent, "time", 0.5f, "easetype", iTween.EaseType.easeInOutSine, "onupdate", "OnExpWidthUpdate" }));
             }
             // Re-setting the current pet with its own index, presumably so stats and saved data
             // pick up the change; the same pattern appears after toggling the lock.
@@ -337,7 +337,7 @@ public class SinglePetControl : MonoBehaviour {
     /// <summary>
     /// iTween passes the tweened value in the range 0 to 100; it is scaled here to a 0 to 1 fill.
     /// </summary>
-    private void OnExpWidthUpdate(int value)
+    private void OnExpWidthUpdate(float value)
     {
         Utils.SetUITexturePercent(_exp_bar, value / 100f);
     }
