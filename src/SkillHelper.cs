@@ -828,10 +828,11 @@
 						if (CheckPetProtect(self, target)) {
 							continue;
 						}
+						float hitValue = skillValue;
 						if (targetIndex > 0) {
-							skillValue *= cell._damageRatio;
+							hitValue *= cell._damageRatio;
 						}
-						CheckDamage (self, target, skillValue, cell);
+						CheckDamage (self, target, hitValue, cell);
 					}
 					break;
 				}
