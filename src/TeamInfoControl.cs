@@ -480,6 +480,9 @@ public class TeamInfoControl : MonoBehaviour
         }
         else
         {
+            _awaken_gem_1.SetActive(false);
+            _awaken_gem_2.SetActive(false);
+            _awaken_gem_3.SetActive(false);
             _awaken_gem_4.SetActive(true);
             _awaken_gem_count.text = "---";
             _awaken_gem_left.text = string.Empty;
