@@ -221,7 +221,7 @@ public class Utils : MonoBehaviour
 	//editor api: no need to care the delay time
 	public static void ClearChildrenInEditor(Transform t)
 	{
-		for (int i = 0; i < t.childCount; ++i)
+		for (int i = t.childCount - 1; i >= 0; --i)
 		{
 			Transform c = t.GetChild(i);
 			DestroyImmediate(c.gameObject);
