@@ -1,5 +1,4 @@
-// The bag and the equipment jobs (issue 9: 19 the bag, 21 equipping, 22 forging, 23 sockets and gems), played
-// through the player, and the rules they rest on: sell prices and forge costs and ratios.
+// The bag and the equipment jobs (the bag, equipping, forging, sockets and gems), played through the player, and the rules they rest on: sell prices and forge costs and ratios.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,4 @@
-// The battle jobs (issue 8: jobs 13-17 and 28) and the turn loop BattleControl.DoBattle (issue 6), played through the
-// player: the first enemy of Map1 stands at tile (2,5), the gambler at (8,3); then the rules they rest on.
+// The battle jobs and the turn loop BattleControl.DoBattle, played through the player: the first enemy of Map1 stands at tile (2,5), the gambler at (8,3); then the rules they rest on.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

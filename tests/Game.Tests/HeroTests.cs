@@ -1,5 +1,4 @@
-// Hero development (issue 9, jobs 30-36 and 48), the artifact rules (issue 3) and the formation slots (issue 4),
-// played through the player.
+// Hero development, the artifact rules and the formation slots, played through the player.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -21,7 +20,6 @@ public class HeroTests
 
     static CharControl Hero(int i) { return DataControl.Instance._heros[i]; }
 
-    // Job 30
     [Fact]
     public void HeroScreenBrowsesTheUnlockedHeroesAndTheirPages()
     {
@@ -55,7 +53,7 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 31: the hero NPC brings hero 2; the list entries take heroes out and put them back.
+    // The hero NPC brings hero 2; the list entries take heroes out and put them back.
     [Fact]
     public void FormationTakesAHeroOutAndPutsItBackFromTheList()
     {
@@ -82,7 +80,6 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 32
     [Fact]
     public void SkillUpgradeSpendsAPointAndIsRefusedWithoutOne()
     {
@@ -101,7 +98,6 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 33
     [Fact]
     public void RuneIsUpgradedWithRunesThenActivatedOnTheSkill()
     {
@@ -124,7 +120,6 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 34
     [Fact]
     public void ResetSkillPointsRefundsRunesAndPoints()
     {
@@ -144,7 +139,6 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 35
     [Fact]
     public void AutoBattleOrderIsAddedToAndRemovedFromAndSaved()
     {
@@ -165,7 +159,7 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 36: the first HanBing gem in the bag opens the awakening tab.
+    // The first HanBing gem in the bag opens the awakening tab.
     [Fact]
     public void AwakeningUnlocksTheFirstBonusWithAHanBingGem()
     {
@@ -189,7 +183,7 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 48: the [ContextMenu] commands, as the editor runs them on the scene's DataControl.
+    // The [ContextMenu] commands, as the editor runs them on the scene's DataControl.
     [Fact]
     public void DeveloperCommandsFillTheSaveAndClearIt()
     {
@@ -218,7 +212,7 @@ public class HeroTests
         s.Clean();
     }
 
-    // Job 48: a TestBed switch set in the inspector before DataControl loads the save.
+    // A TestBed switch set in the inspector before DataControl loads the save.
     [Fact]
     public void TestBedAllSkillSwitchLoadsEveryHeroAtLevel90()
     {

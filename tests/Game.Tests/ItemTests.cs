@@ -1,5 +1,5 @@
-// The consumables (issue 9: 20 using each kind, 24 the HongLian dungeon, 25 the HanBing dungeon and its gems), played
-// through the player; and ConsumeItemGenerator with the consumables' save and load through DataControl's bag (issue 3).
+// The consumables (using each kind, the HongLian dungeon, the HanBing dungeon and its gems), played through the
+// player; and ConsumeItemGenerator with the consumables' save and load through DataControl's bag.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// The map's jobs (issue 8: jobs 7-12, 18, 26, 27, 29) and MapControl's asks (issue 5), played through the player on
-// Map1 (player/GameCore.cs): the player starts at tile (1,1); rows 2, 4, 6 and 8 and column 1 are free to walk.
+// The map's jobs and MapControl's asks, played through the player on Map1 (player/GameCore.cs): the player starts at
+// tile (1,1); rows 2, 4, 6 and 8 and column 1 are free to walk.
 using UnityEngine;
 using Xunit;
 
@@ -153,7 +153,7 @@ public class MapTests
         s.Clean();
     }
 
-    // Issue 4: a buff's countdown ends the buff, and its saved time with it.
+    // A buff's countdown ends the buff, and its saved time with it.
     [Fact]
     public void ABuffWhoseTimeRunsOutEnds()
     {

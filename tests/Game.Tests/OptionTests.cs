@@ -1,4 +1,4 @@
-// Options saved and restored, the tutorial pages and the guide, and quitting with the back key (issue 9, jobs 44-46),
+// Options saved and restored, the tutorial pages and the guide, and quitting with the back key,
 // played through the player. TutorialMenuItemControl#3-8 are the tutorial's six pages.
 using System.IO;
 using UnityEngine;
@@ -6,7 +6,7 @@ using Xunit;
 
 public class OptionTests
 {
-    // Job 44: every setting is kept for all slots and comes back in the next run.
+    // Every setting is kept for all slots and comes back in the next run.
     [Fact]
     public void OptionsAreSavedAndRestoredInTheNextRun()
     {
@@ -49,7 +49,7 @@ public class OptionTests
         }
     }
 
-    // Job 45: the tutorial's pages, one at a time, hold the player; the guide starts on floor 2 and steps through.
+    // The tutorial's pages, one at a time, hold the player; the guide starts on floor 2 and steps through.
     [Fact]
     public void TutorialPagesShowOneAtATimeAndTheGuideStepsThrough()
     {
@@ -99,7 +99,7 @@ public class OptionTests
         s.Clean();
     }
 
-    // Job 46: two presses of the back key within a second ask to quit; cancel stays, quit quits.
+    // Two presses of the back key within a second ask to quit; cancel stays, quit quits.
     [Fact]
     public void TheBackKeyPressedTwiceQuickyAsksToQuit()
     {

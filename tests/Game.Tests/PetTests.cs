@@ -1,5 +1,4 @@
-// Pets (issue 9, job 38: choose, release, feed, lock, merge, reset a skill) and a pet's level-up and star caps
-// (issue 3), played through the player. PetItemControl#n is the n-th pet of the dialog's list.
+// Pets (choose, release, feed, lock, merge, reset a skill) and a pet's level-up and star caps, played through the player. PetItemControl#n is the n-th pet of the dialog's list.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -29,7 +28,7 @@ public class PetTests
 
     static List<Pet> Pets() { return PetManager.Instance.GetPetList(); }
 
-    // Job 38: the choice, a fed level and a lock are saved and come back in the next run.
+    // The choice, a fed level and a lock are saved and come back in the next run.
     [Fact]
     public void PetsArePickedUpChosenFedLockedAndReleased()
     {

@@ -1,4 +1,4 @@
-// The jobs that reach outside services (issue 10): sharing, buying diamonds, ads, the review link, gift cards and
+// The jobs that reach outside services: sharing, buying diamonds, ads, the review link, gift cards and
 // the server date, played through the player against the stand-ins of stubs/Services.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The mended slips (issue 11), each through the job that shows it, played through the player.
+// Mended slips, each through the job that shows it, played through the player.
 using System.Linq;
 using UnityEngine;
 using Xunit;

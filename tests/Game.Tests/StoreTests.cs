@@ -1,4 +1,4 @@
-// The store (issue 9, job 39): heroes and consumables bought with diamonds, the refusal when short, and the hero
+// The store: heroes and consumables bought with diamonds, the refusal when short, and the hero
 // skill preview, played through the player. StoreItemHero#0-3 sell heroes 4, 6, 7 and 8; TutorialMenuItemControl#0-2 are the
 // store's hero, item and diamond tabs.
 using System.Collections.Generic;
@@ -17,7 +17,6 @@ public class StoreTests
         return null;
     }
 
-    // Job 39
     [Fact]
     public void AHeroAndConsumablesAreBoughtWithDiamondsAndAHerosSkillsPreviewed()
     {

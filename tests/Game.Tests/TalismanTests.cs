@@ -1,4 +1,4 @@
-// Talismans (issue 9, job 37) and a talisman slot's lock and unlock (issue 4), played through the player.
+// Talismans and a talisman slot's lock and unlock, played through the player.
 // HuFuStateControl#0-5 are the equipped slots, #6 on the bag slots (bag slot i is #6+i).
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,6 @@ public class TalismanTests
 
     static HuFu Bag(Session s, int i) { return s.Get<HuFuStateControl>(6 + i).GetHuFu(); }
 
-    // Job 37
     [Fact]
     public void TalismansAreUnequippedEquippedUsedSoldAndSorted()
     {

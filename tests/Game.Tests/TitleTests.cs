@@ -1,4 +1,4 @@
-// The title scene's jobs, and entering and leaving the game (issue 7), played through the player.
+// The title scene's jobs, and entering and leaving the game, played through the player.
 using System.IO;
 using UnityEngine;
 using Xunit;
