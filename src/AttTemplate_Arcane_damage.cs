@@ -10,7 +10,7 @@ public class AttTemplate_Arcane_damage:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Arcane_damage;
 		this.CanRepeat = true;
-		this._supportEquipment = (global::Equipment.EquipmentType)2032;
+		this._supportEquipment = Equipment.EquipmentType.Misc | Equipment.EquipmentType.Weapon;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{
@@ -18,14 +18,14 @@ public class AttTemplate_Arcane_damage:EquipmentAttTemplate
 	}
 	public override EquipmentAtt Generator(int equipmentLevel, int star, global::Equipment.EquipmentType equipmentType, global::Equipment.EquipmentQuality quality)
 	{
-		float num = this.GeneratorDamageValue(equipmentLevel, true);
+		float value = this.GeneratorDamageValue(equipmentLevel, true);
 		// The multiplier is 0.5 + (star - 1 + 2 * quality) * 0.1. For example, star 1 with quality
 		// 0 gives 0.5, and star 3 with quality 2 gives 1.1.
-		num *= 0.5f + (float)(star - 1 + (int)quality * 2) * 0.1f;
+		value *= 0.5f + (star - 1 + (int)quality * 2) * 0.1f;
 		return new EquipmentAtt
 		{
 			_type = this.Type,
-			_value = num
+			_value = value
 		};
 	}
 	public override void CalculationBasicAttribute(global::CharAttribute charAttribute, EquipmentAtt att, float forgeRatio)

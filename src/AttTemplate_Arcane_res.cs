@@ -9,7 +9,7 @@ public class AttTemplate_Arcane_res:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Arcane_res;
 		this.CanRepeat = true;
-		this._supportEquipment = (global::Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{

@@ -9,7 +9,7 @@ public class AttTemplate_Enhance_holy:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Enhance_holy;
 		this.CanRepeat = false;
-		this._supportEquipment = (global::Equipment.EquipmentType)2032;
+		this._supportEquipment = Equipment.EquipmentType.Misc | Equipment.EquipmentType.Weapon;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{

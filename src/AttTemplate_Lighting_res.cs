@@ -10,7 +10,7 @@ public class AttTemplate_Lighting_res:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Lighting_res;
 		this.CanRepeat = true;
-		this._supportEquipment = (global::Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{

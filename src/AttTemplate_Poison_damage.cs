@@ -9,7 +9,7 @@ public class AttTemplate_Poison_damage:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Poison_damage;
 		this.CanRepeat = true;
-		this._supportEquipment = (global::Equipment.EquipmentType)2032;
+		this._supportEquipment = Equipment.EquipmentType.Misc | Equipment.EquipmentType.Weapon;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{
@@ -19,14 +19,14 @@ public class AttTemplate_Poison_damage:EquipmentAttTemplate
 	{
 		// The base value is doubled before the star and quality multiplier, so poison rolls twice
 		// the other elements at equal inputs.
-		float num = this.GeneratorDamageValue(equipmentLevel, true) * 2f;
+		float value = this.GeneratorDamageValue(equipmentLevel, true) * 2f;
 		// The multiplier is 0.5 + (star - 1 + 2 * quality) * 0.1. For example, star 3 with quality
 		// 2 gives 1.1.
-		num *= 0.5f + (float)(star - 1 + (int)quality * 2) * 0.1f;
+		value *= 0.5f + (star - 1 + (int)quality * 2) * 0.1f;
 		return new EquipmentAtt
 		{
 			_type = this.Type,
-			_value = num
+			_value = value
 		};
 	}
 	public override void CalculationBasicAttribute(global::CharAttribute charAttribute, EquipmentAtt att, float forgeRatio)

@@ -9,7 +9,7 @@ public class AttTemplate_Reduce_boss:EquipmentAttTemplate
 		this.IsMandatoryAtt = false;
 		this.Type = EquipmentAtt.EquipmentAttType.Reduce_boss;
 		this.CanRepeat = false;
-		this._supportEquipment = (global::Equipment.EquipmentType)63;
+		this._supportEquipment = Equipment.EquipmentType.Armor | Equipment.EquipmentType.Misc;
 	}
 	public override void FillEquipmentAtt(EquipmentAtt equipmentAtt, float forgeRatio)
 	{
