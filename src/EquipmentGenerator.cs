@@ -194,34 +194,34 @@ public class EquipmentGenerator
 		List<int> setActive = new List<int>();
 		// Second pass: set bonuses apply once per set id, using the first equipped item of that
 		// set. Later pieces only get their _active flag set.
-		foreach (KeyValuePair<int, Equipment> equipment2 in equipments)
+		foreach (KeyValuePair<int, Equipment> equipment in equipments)
 		{
-			if (!setCount.ContainsKey(equipment2.Value._setId))
+			if (!setCount.ContainsKey(equipment.Value._setId))
 			{
 				continue;
 			}
-			for (int i = 0; i < equipment2.Value._equipmentAttList.Count; i++)
+			for (int i = 0; i < equipment.Value._equipmentAttList.Count; i++)
 			{
-				EquipmentAtt equipmentAtt = equipment2.Value._equipmentAttList[i];
+				EquipmentAtt equipmentAtt = equipment.Value._equipmentAttList[i];
 				// Attributes with _requireCount 0 are ordinary attributes and were already applied
 				// in the per-item pass. Here only set bonuses whose piece count is reached apply.
-				if (setCount[equipment2.Value._setId] >= equipmentAtt._requireCount && equipmentAtt._requireCount > 0)
+				if (setCount[equipment.Value._setId] >= equipmentAtt._requireCount && equipmentAtt._requireCount > 0)
 				{
 					equipmentAtt._active = true;
-					if (setActive.Contains(equipment2.Value._setId))
+					if (setActive.Contains(equipment.Value._setId))
 					{
 						continue;
 					}
 					EquipmentAttTemplate equipmentAttTemplate = FindEquipmentAttTemplate(equipmentAtt._type);
 					if (equipmentAttTemplate != null)
 					{
-						equipmentAttTemplate.CalculationBasicAttribute(charAttribute, equipmentAtt, GetForgeRatio(equipment2.Value._forgeLevel));
+						equipmentAttTemplate.CalculationBasicAttribute(charAttribute, equipmentAtt, GetForgeRatio(equipment.Value._forgeLevel));
 					}
 				}
 			}
 			// Marks the set as applied even when none of its thresholds were reached, because the
 			// count cannot change within this call.
-			setActive.Add(equipment2.Value._setId);
+			setActive.Add(equipment.Value._setId);
 		}
 	}
 
@@ -254,10 +254,10 @@ public class EquipmentGenerator
 			EquipmentAtt gemAtt = Equipment.GetGemAtt(equipment._type, (ConsumeItem.ConsumeItemType)equipment._slot_list[j]);
 			if (gemAtt != null)
 			{
-				EquipmentAttTemplate equipmentAttTemplate2 = FindEquipmentAttTemplate(gemAtt._type);
-				if (equipmentAttTemplate2 != null)
+				EquipmentAttTemplate gemAttTemplate = FindEquipmentAttTemplate(gemAtt._type);
+				if (gemAttTemplate != null)
 				{
-					equipmentAttTemplate2.CalculationBasicAttribute(charAttribute, gemAtt, GetForgeRatio(equipment._forgeLevel));
+					gemAttTemplate.CalculationBasicAttribute(charAttribute, gemAtt, GetForgeRatio(equipment._forgeLevel));
 				}
 			}
 		}
@@ -278,49 +278,49 @@ public class EquipmentGenerator
 
 	public JSONObject SaveEquipment(Equipment equipment, bool isBag)
 	{
-		JSONObject jSONObject = new JSONObject();
-		jSONObject.AddField("type", (int)equipment._type);
-		jSONObject.AddField("style", (int)equipment._style);
-		jSONObject.AddField("quality", (int)equipment._quality);
-		jSONObject.AddField("star", (int)equipment._star);
-		jSONObject.AddField("name", equipment._descname);
-		jSONObject.AddField("level", (int)equipment._level);
-		jSONObject.AddField("forgeLevel", (int)equipment._forgeLevel);
-		jSONObject.AddField("setId", equipment._setId);
-		jSONObject.AddField("price", equipment._price);
-		jSONObject.AddField("icon", equipment._iconName);
+		JSONObject json = new JSONObject();
+		json.AddField("type", (int)equipment._type);
+		json.AddField("style", (int)equipment._style);
+		json.AddField("quality", (int)equipment._quality);
+		json.AddField("star", (int)equipment._star);
+		json.AddField("name", equipment._descname);
+		json.AddField("level", (int)equipment._level);
+		json.AddField("forgeLevel", (int)equipment._forgeLevel);
+		json.AddField("setId", equipment._setId);
+		json.AddField("price", equipment._price);
+		json.AddField("icon", equipment._iconName);
 		// The lock flag is stored as 0/1, and LoadEquipment treats only the value 1 as locked.
-		jSONObject.AddField("locked", (!equipment._locked) ? 0 : 1);
+		json.AddField("locked", (!equipment._locked) ? 0 : 1);
 		if (isBag)
 		{
-			jSONObject.AddField("itemtype", 1);
+			json.AddField("itemtype", 1);
 		}
-		JSONObject jSONObject2 = new JSONObject(JSONObject.Type.ARRAY);
+		JSONObject attrs = new JSONObject(JSONObject.Type.ARRAY);
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
 			if (equipmentAtt != null)
 			{
-				JSONObject jSONObject3 = new JSONObject();
-				jSONObject3.AddField("attrtype", (int)equipmentAtt._type);
-				jSONObject3.AddField("attrvalue", equipmentAtt._value);
-				jSONObject3.AddField("orgattrvalue", equipmentAtt._orgValue);
-				jSONObject3.AddField("requireCount", equipmentAtt._requireCount);
+				JSONObject attr = new JSONObject();
+				attr.AddField("attrtype", (int)equipmentAtt._type);
+				attr.AddField("attrvalue", equipmentAtt._value);
+				attr.AddField("orgattrvalue", equipmentAtt._orgValue);
+				attr.AddField("requireCount", equipmentAtt._requireCount);
 				if (!string.IsNullOrEmpty(equipmentAtt._enhanceSkillName))
 				{
-					jSONObject3.AddField("enhanceSkillName", equipmentAtt._enhanceSkillName);
+					attr.AddField("enhanceSkillName", equipmentAtt._enhanceSkillName);
 				}
-				jSONObject2.Add(jSONObject3);
+				attrs.Add(attr);
 			}
 		}
-		jSONObject.AddField("attrs", jSONObject2);
-		JSONObject jSONObject4 = new JSONObject(JSONObject.Type.ARRAY);
+		json.AddField("attrs", attrs);
+		JSONObject slots = new JSONObject(JSONObject.Type.ARRAY);
 		for (int j = 0; j < equipment._slot_list.Count; j++)
 		{
-			jSONObject4.Add(equipment._slot_list[j]);
+			slots.Add(equipment._slot_list[j]);
 		}
-		jSONObject.AddField("slots", jSONObject4);
-		return jSONObject;
+		json.AddField("slots", slots);
+		return json;
 	}
 
 	public Equipment LoadEquipment(JSONObject json)
@@ -372,31 +372,31 @@ public class EquipmentGenerator
 		}
 		if (json.HasField("attrs"))
 		{
-			JSONObject jSONObject = json["attrs"];
-			if (jSONObject.Count > 0)
+			JSONObject attrs = json["attrs"];
+			if (attrs.Count > 0)
 			{
-				for (int i = 0; i < jSONObject.Count; i++)
+				for (int i = 0; i < attrs.Count; i++)
 				{
-					JSONObject jSONObject2 = jSONObject[i];
+					JSONObject attr = attrs[i];
 					// Null entries in the saved array are skipped rather than aborting the load.
-					if ((object)jSONObject2 == null)
+					if ((object)attr == null)
 					{
 						continue;
 					}
 					EquipmentAtt equipmentAtt = new EquipmentAtt();
-					equipmentAtt._type = (EquipmentAtt.EquipmentAttType)(int)jSONObject2["attrtype"].n;
-					equipmentAtt._value = jSONObject2["attrvalue"].f;
-					if (jSONObject2.HasField("orgattrvalue"))
+					equipmentAtt._type = (EquipmentAtt.EquipmentAttType)(int)attr["attrtype"].n;
+					equipmentAtt._value = attr["attrvalue"].f;
+					if (attr.HasField("orgattrvalue"))
 					{
-						equipmentAtt._orgValue = jSONObject2["orgattrvalue"].f;
+						equipmentAtt._orgValue = attr["orgattrvalue"].f;
 					}
-					if (jSONObject2.HasField("requireCount"))
+					if (attr.HasField("requireCount"))
 					{
-						equipmentAtt._requireCount = (int)jSONObject2["requireCount"].n;
+						equipmentAtt._requireCount = (int)attr["requireCount"].n;
 					}
-					if (jSONObject2.HasField("enhanceSkillName"))
+					if (attr.HasField("enhanceSkillName"))
 					{
-						equipmentAtt._enhanceSkillName = jSONObject2["enhanceSkillName"].str;
+						equipmentAtt._enhanceSkillName = attr["enhanceSkillName"].str;
 					}
 					EquipmentAttTemplate equipmentAttTemplate = FindEquipmentAttTemplate(equipmentAtt._type);
 					if (equipmentAttTemplate != null)
@@ -409,12 +409,12 @@ public class EquipmentGenerator
 		}
 		if (json.HasField("slots"))
 		{
-			JSONObject jSONObject3 = json["slots"];
-			if (jSONObject3.Count > 0)
+			JSONObject slots = json["slots"];
+			if (slots.Count > 0)
 			{
-				for (int j = 0; j < jSONObject3.Count; j++)
+				for (int j = 0; j < slots.Count; j++)
 				{
-					equipment._slot_list.Add((int)jSONObject3[j].n);
+					equipment._slot_list.Add((int)slots[j].n);
 				}
 			}
 		}
@@ -428,32 +428,32 @@ public class EquipmentGenerator
 	{
 		// Icon tier = (level-1)/10 capped at 8. Levels 1–10 give tier 0, and level 95 gives tier
 		// 8.
-		int num = (equipmentLevel - 1) / 10;
-		num = Mathf.Min(8, num);
+		int tier = (equipmentLevel - 1) / 10;
+		tier = Mathf.Min(8, tier);
 		switch (type)
 		{
 		case Equipment.EquipmentType.Shield:
-			return "Shield" + num;
+			return "Shield" + tier;
 		case Equipment.EquipmentType.Head:
-			return "Head" + num;
+			return "Head" + tier;
 		case Equipment.EquipmentType.Body:
-			return "Body" + num;
+			return "Body" + tier;
 		case Equipment.EquipmentType.Foot:
-			return "Foot" + num;
+			return "Foot" + tier;
 		case Equipment.EquipmentType.Ring:
-			return "Ring" + num;
+			return "Ring" + tier;
 		case Equipment.EquipmentType.Neck:
-			return "Neck" + num;
+			return "Neck" + tier;
 		case Equipment.EquipmentType.Weapon_Staff:
-			return "Weapon_Staff" + num;
+			return "Weapon_Staff" + tier;
 		case Equipment.EquipmentType.Weapon_Sword:
-			return "Weapon_Sword" + num;
+			return "Weapon_Sword" + tier;
 		case Equipment.EquipmentType.Weapon_Bow:
-			return "Weapon_Bow" + num;
+			return "Weapon_Bow" + tier;
 		case Equipment.EquipmentType.Weapon_Pike:
-			return "Weapon_Pike" + num;
+			return "Weapon_Pike" + tier;
 		case Equipment.EquipmentType.Weapon_Gun:
-			return "Weapon_Gun" + num;
+			return "Weapon_Gun" + tier;
 		case Equipment.EquipmentType.Guard_Weapon:
 			return "ball_zhihui";
 		case Equipment.EquipmentType.Guard_Misc:
@@ -507,20 +507,20 @@ public class EquipmentGenerator
 		}
 		// Stars 1 and 2 get star-1 random rolls. Star 3 gets 2–3, star 4 gets 3–4, and star 5 and
 		// above get 4–6 (Random.Range int max is exclusive).
-		int num = equipment._star - 1;
+		int randomAttCount = equipment._star - 1;
 		if (equipment._star == 3)
 		{
-			num = UnityEngine.Random.Range(2, 4);
+			randomAttCount = UnityEngine.Random.Range(2, 4);
 		}
 		else if (equipment._star == 4)
 		{
-			num = UnityEngine.Random.Range(3, 5);
+			randomAttCount = UnityEngine.Random.Range(3, 5);
 		}
 		else if (equipment._star >= 5)
 		{
-			num = UnityEngine.Random.Range(4, 7);
+			randomAttCount = UnityEngine.Random.Range(4, 7);
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < randomAttCount; i++)
 		{
 			GeneratorEquipmentAtt(equipment, equipmentLevel);
 		}
@@ -570,13 +570,13 @@ public class EquipmentGenerator
 	private void GeneratorDescName(Equipment equipment)
 	{
 		int level = equipment._level;
-		int num = (level - 1) / 10;
+		int nameIndex = (level - 1) / 10;
 		// The name index is the level decade clamped to the last localized name. Level 35 gives
 		// index 3.
-		num = Mathf.Min(num, _equipmentNames[equipment._type].Length - 1);
-		if (num < _equipmentNames[equipment._type].Length)
+		nameIndex = Mathf.Min(nameIndex, _equipmentNames[equipment._type].Length - 1);
+		if (nameIndex < _equipmentNames[equipment._type].Length)
 		{
-			equipment._descname = GetDescNamePrefix(equipment) + _equipmentNames[equipment._type][num];
+			equipment._descname = GetDescNamePrefix(equipment) + _equipmentNames[equipment._type][nameIndex];
 		}
 	}
 
@@ -597,31 +597,31 @@ public class EquipmentGenerator
 
 	private void GeneratorEquipmentAtt(Equipment equipment, int equipmentLevel)
 	{
-		float num = 0f;
+		float totalWeight = 0f;
 		foreach (EquipmentAttTemplate equipmentAttTemplate in equipmentAttTemplateList)
 		{
 			if (!equipmentAttTemplate.IsMandatoryAtt && equipmentAttTemplate.IsSupport(equipment._type) && equipmentAttTemplate.IsSupportLevel(equipmentLevel) && !IsRepeat(equipment, equipmentAttTemplate))
 			{
-				num += equipmentAttTemplate.Weight;
+				totalWeight += equipmentAttTemplate.Weight;
 			}
 		}
 		// This loop must use exactly the same eligibility test as the summing loop above, or the
 		// normalised shares will no longer add up to 1.
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float cumulative = 0f;
 		for (int i = 0; i < equipmentAttTemplateList.Count; i++)
 		{
-			EquipmentAttTemplate equipmentAttTemplate2 = equipmentAttTemplateList[i];
-			if (!equipmentAttTemplate2.IsMandatoryAtt && equipmentAttTemplate2.IsSupport(equipment._type) && equipmentAttTemplate2.IsSupportLevel(equipmentLevel) && !IsRepeat(equipment, equipmentAttTemplate2))
+			EquipmentAttTemplate candidate = equipmentAttTemplateList[i];
+			if (!candidate.IsMandatoryAtt && candidate.IsSupport(equipment._type) && candidate.IsSupportLevel(equipmentLevel) && !IsRepeat(equipment, candidate))
 			{
 				// The weights are normalised by the total of eligible templates, so the running
-				// sum reaches 1 on the last eligible one. If nothing is eligible, num stays 0, the
+				// sum reaches 1 on the last eligible one. If nothing is eligible, totalWeight stays 0, the
 				// sum becomes NaN or infinity, and no attribute is added.
-				num3 += equipmentAttTemplate2.Weight / num;
-				if (num2 <= num3)
+				cumulative += candidate.Weight / totalWeight;
+				if (roll <= cumulative)
 				{
-					EquipmentAtt equipmentAtt = equipmentAttTemplate2.Generator(equipmentLevel, equipment._star, equipment._type, equipment._quality);
-					equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt, GetForgeRatio(equipment._forgeLevel));
+					EquipmentAtt equipmentAtt = candidate.Generator(equipmentLevel, equipment._star, equipment._type, equipment._quality);
+					candidate.FillEquipmentAtt(equipmentAtt, GetForgeRatio(equipment._forgeLevel));
 					equipment._equipmentAttList.Add(equipmentAtt);
 					break;
 				}
@@ -631,57 +631,57 @@ public class EquipmentGenerator
 
 	private void GeneratorGs(Equipment equipment)
 	{
-		float num = 0f;
+		float gearScore = 0f;
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt att = equipment._equipmentAttList[i];
 			EquipmentAttTemplate equipmentAttTemplate = FindEquipmentAttTemplate(att._type);
 			if (equipmentAttTemplate != null)
 			{
-				num += equipmentAttTemplate.GetGs(att, equipment._level);
+				gearScore += equipmentAttTemplate.GetGs(att, equipment._level);
 			}
 		}
 		// The gear score grows 10% per forge level on top of the summed attribute scores. Example:
 		// a base of 200 at forge 3 gives 260.
-		num *= 1f + (float)equipment._forgeLevel / 10f;
-		equipment._gs = (int)Mathf.Round(num);
+		gearScore *= 1f + equipment._forgeLevel / 10f;
+		equipment._gs = (int)Mathf.Round(gearScore);
 	}
 
 	private Equipment.EquipmentQuality GeneratorQuality(bool diamond = false)
 	{
 		Equipment.EquipmentQuality result = Equipment.EquipmentQuality.Normal;
-		// Roll 0–99. num2 is the Ancient band and num3 the Excellent band above it, and both widen
+		// Roll 0–99. ancientBand is the Ancient band and excellentBand the Excellent band above it, and both widen
 		// with the playthrough count. Example: playthrough 2 with diamond gives Ancient < 40 and
 		// Excellent < 100.
-		int num = UnityEngine.Random.Range(0, 100);
-		int num2 = 0;
-		int num3 = 10;
+		int roll = UnityEngine.Random.Range(0, 100);
+		int ancientBand = 0;
+		int excellentBand = 10;
 		int zhoumu = DataControl.Instance.GetZhoumu();
 		if (zhoumu == 1)
 		{
-			num2 = 1;
-			num3 = 15;
+			ancientBand = 1;
+			excellentBand = 15;
 		}
 		else if (zhoumu == 2)
 		{
-			num2 = 5;
-			num3 = 20;
+			ancientBand = 5;
+			excellentBand = 20;
 		}
 		if (diamond || TestBed.Instance._debug_test_all_skill)
 		{
-			num2 *= 8;
-			num3 *= 3;
+			ancientBand *= 8;
+			excellentBand *= 3;
 		}
 		if (TestBed.Instance._debug_test_all_skill)
 		{
 			// The debug flag forces every roll to Ancient.
-			num2 = 100;
+			ancientBand = 100;
 		}
-		if (num < num2)
+		if (roll < ancientBand)
 		{
 			result = Equipment.EquipmentQuality.Ancient;
 		}
-		else if (num < num3 + num2)
+		else if (roll < excellentBand + ancientBand)
 		{
 			result = Equipment.EquipmentQuality.Excellent;
 		}
@@ -694,7 +694,7 @@ public class EquipmentGenerator
 
 	public int GeneratorGambleStar(bool gold_or_diamond = false)
 	{
-		float[] array = new float[5]
+		float[] goldWeights = new float[5]
 		{
 			100f,
 			50f,
@@ -702,7 +702,7 @@ public class EquipmentGenerator
 			10f,
 			1f
 		};
-		float[] array2 = new float[5]
+		float[] diamondWeights = new float[5]
 		{
 			0f,
 			0f,
@@ -710,29 +710,29 @@ public class EquipmentGenerator
 			20f,
 			10f
 		};
-		float[] array3 = null;
+		float[] weights = null;
 		if (gold_or_diamond)
 		{
-			array3 = array;
+			weights = goldWeights;
 		}
 		else
 		{
-			array3 = array2;
+			weights = diamondWeights;
 		}
-		float num = 0f;
-		for (int i = 0; i < array3.Length; i++)
+		float totalWeight = 0f;
+		for (int i = 0; i < weights.Length; i++)
 		{
-			num += array3[i];
+			totalWeight += weights[i];
 		}
 		// The upper bound is the weight total plus 1, so a draw above the total returns the
 		// fallback 3. With the gold table the total is 181, and stars 3 to 7 are returned for
 		// indices 0 to 4.
-		float num2 = UnityEngine.Random.Range(0f, num + 1f);
-		float num3 = 0f;
-		for (int j = 0; j < array3.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, totalWeight + 1f);
+		float cumulative = 0f;
+		for (int j = 0; j < weights.Length; j++)
 		{
-			num3 += array3[j];
-			if (num2 <= num3)
+			cumulative += weights[j];
+			if (roll <= cumulative)
 			{
 				// Index 0 maps to star 3, so the zero-weight first two entries of the diamond
 				// table give no star 3 or 4 unless the draw is exactly 0.
@@ -744,30 +744,30 @@ public class EquipmentGenerator
 
 	private int GeneratorStar(int equipmentLevel, float enemyMf, float heroMf)
 	{
-		float[] array = new float[7] { 60f, 20f, 1f, -9f, -19f, -29f, -49f };
+		float[] weights = new float[7] { 60f, 20f, 1f, -9f, -19f, -29f, -49f };
 		// Hero magic find is scaled down as item level rises and then added to every star weight.
 		// Example: heroMf 100 at level 10 gives 1000 / 27 ≈ 37.0, plus enemyMf.
-		float num = heroMf * 10f / ((float)equipmentLevel * 1.7f + 10f) + enemyMf;
-		float num2 = 0f;
-		for (int i = 0; i < array.Length; i++)
+		float mfOffset = heroMf * 10f / (equipmentLevel * 1.7f + 10f) + enemyMf;
+		float totalWeight = 0f;
+		for (int i = 0; i < weights.Length; i++)
 		{
-			if (array[i] + num > 0f)
+			if (weights[i] + mfOffset > 0f)
 			{
-				num2 += array[i] + num;
+				totalWeight += weights[i] + mfOffset;
 			}
 		}
 		// Draws from 0 up to the sum of the positive weights only, while the loop below also adds
 		// the negative entries. A high magic-find offset lifts every entry, so the higher stars
 		// win more often. Example: with an offset of 0 the sum is 60+20+1 = 81, and a draw of 70
 		// passes 60 and lands at 80 on star 2.
-		float num3 = UnityEngine.Random.Range(0f, num2);
-		float num4 = 0f;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, totalWeight);
+		float cumulative = 0f;
+		for (int j = 0; j < weights.Length; j++)
 		{
 			// Negative weights lower the running total here, so a draw past the last peak can fall
 			// through and return star 1.
-			num4 += array[j] + num;
-			if (num3 <= num4)
+			cumulative += weights[j] + mfOffset;
+			if (roll <= cumulative)
 			{
 				return j + 1;
 			}
@@ -777,7 +777,7 @@ public class EquipmentGenerator
 
 	public Equipment.EquipmentType GeneratorType()
 	{
-		float[] array = new float[13]
+		float[] weights = new float[13]
 		{
 			10f,
 			10f,
@@ -793,37 +793,37 @@ public class EquipmentGenerator
 			0f,
 			0f
 		};
-		float num = 0f;
-		for (int i = 0; i < array.Length; i++)
+		float totalWeight = 0f;
+		for (int i = 0; i < weights.Length; i++)
 		{
-			num += array[i];
+			totalWeight += weights[i];
 		}
 		// The draw is compared against the running share of each weight (weight / total), so the
 		// total here is 87 and the first entry covers 10/87.
-		float num2 = UnityEngine.Random.Range(0f, 1f);
-		float num3 = 0f;
-		int num4 = 0;
-		for (int j = 0; j < array.Length; j++)
+		float roll = UnityEngine.Random.Range(0f, 1f);
+		float cumulative = 0f;
+		int typeFlag = 0;
+		for (int j = 0; j < weights.Length; j++)
 		{
-			num3 += array[j] / num;
-			if (num2 <= num3)
+			cumulative += weights[j] / totalWeight;
+			if (roll <= cumulative)
 			{
 				// The result is a bit flag: index j becomes 1 << j. This relies on EquipmentType
 				// values being powers of two in this order. The last three zero-weight entries are
 				// never picked by a positive draw.
-				num4 = 1 << j;
+				typeFlag = 1 << j;
 				break;
 			}
 		}
-		return (Equipment.EquipmentType)num4;
+		return (Equipment.EquipmentType)typeFlag;
 	}
 
 	public Equipment GeneratorSetEquipment(int equipmentLevel, bool diamond = false)
 	{
-		GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, true, false);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, true, false);
+		if (fixedEquipmentObj != null)
 		{
-			Equipment equipment = GeneratorFixedEquipment(gameObject, equipmentLevel, GeneratorQuality(diamond));
+			Equipment equipment = GeneratorFixedEquipment(fixedEquipmentObj, equipmentLevel, GeneratorQuality(diamond));
 			return equipment;
 		}
 		return null;
@@ -831,10 +831,10 @@ public class EquipmentGenerator
 
 	public Equipment GeneratorFixedEquipment(int equipmentLevel, bool diamond = false)
 	{
-		GameObject gameObject = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false, false);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindByLevel(equipmentLevel, false, false);
+		if (fixedEquipmentObj != null)
 		{
-			Equipment equipment = GeneratorFixedEquipment(gameObject, equipmentLevel, GeneratorQuality(diamond));
+			Equipment equipment = GeneratorFixedEquipment(fixedEquipmentObj, equipmentLevel, GeneratorQuality(diamond));
 			return equipment;
 		}
 		return null;
@@ -842,17 +842,17 @@ public class EquipmentGenerator
 
 	public Equipment GeneratorFixedEquipment(GameObject fixedEquipmentObj, int maxLevel, Equipment.EquipmentQuality quality, int defaultStar = 6)
 	{
-		FixedEquipment component = fixedEquipmentObj.GetComponent<FixedEquipment>();
+		FixedEquipment fixedEquipment = fixedEquipmentObj.GetComponent<FixedEquipment>();
 		Equipment equipment = new Equipment();
 		// A fixed item never drops below its own drop level. Otherwise its level is rolled within
 		// the 10 levels under maxLevel, inclusive of maxLevel.
-		if (component._dropLevel >= maxLevel)
+		if (fixedEquipment._dropLevel >= maxLevel)
 		{
-			equipment._level = component._dropLevel;
+			equipment._level = fixedEquipment._dropLevel;
 		}
 		else
 		{
-			equipment._level = UnityEngine.Random.Range(Mathf.Max(maxLevel - 10, (int)component._dropLevel), maxLevel + 1);
+			equipment._level = UnityEngine.Random.Range(Mathf.Max(maxLevel - 10, fixedEquipment._dropLevel), maxLevel + 1);
 		}
 		if (TestBed.Instance._debug_test_all_skill)
 		{
@@ -861,29 +861,29 @@ public class EquipmentGenerator
 		}
 		equipment._quality = quality;
 		equipment._star = defaultStar;
-		equipment._type = component._type;
-		if (string.IsNullOrEmpty(component._icon))
+		equipment._type = fixedEquipment._type;
+		if (string.IsNullOrEmpty(fixedEquipment._icon))
 		{
 			equipment._iconName = GetIconNameByType(equipment._type, equipment._level);
 		}
 		else
 		{
-			equipment._iconName = component._icon;
+			equipment._iconName = fixedEquipment._icon;
 		}
-		FixedEquipmentAtt[] componentsInChildren = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		FixedEquipmentAtt[] fixedAtts = fixedEquipmentObj.GetComponentsInChildren<FixedEquipmentAtt>(true);
+		for (int i = 0; i < fixedAtts.Length; i++)
 		{
-			for (int j = 0; j < componentsInChildren[i]._repeatCount; j++)
+			for (int j = 0; j < fixedAtts[i]._repeatCount; j++)
 			{
-				EquipmentAttTemplate equipmentAttTemplate = FindEquipmentAttTemplate(componentsInChildren[i]._type);
+				EquipmentAttTemplate equipmentAttTemplate = FindEquipmentAttTemplate(fixedAtts[i]._type);
 				EquipmentAtt equipmentAtt = null;
 				// A positive authored value is used as-is. Zero or below falls back to a rolled
 				// value from the template, which then must exist for this type.
-				if (componentsInChildren[i]._value > 0f)
+				if (fixedAtts[i]._value > 0f)
 				{
 					equipmentAtt = new EquipmentAtt();
-					equipmentAtt._type = componentsInChildren[i]._type;
-					equipmentAtt._value = componentsInChildren[i]._value;
+					equipmentAtt._type = fixedAtts[i]._type;
+					equipmentAtt._value = fixedAtts[i]._value;
 				}
 				else
 				{
@@ -893,52 +893,52 @@ public class EquipmentGenerator
 				equipment._equipmentAttList.Add(equipmentAtt);
 			}
 		}
-		for (int k = 0; k < component._randomAttrCount; k++)
+		for (int k = 0; k < fixedEquipment._randomAttrCount; k++)
 		{
 			GeneratorEquipmentAtt(equipment, equipment._level);
 		}
 		// Mandatory attributes are added only if the authored list lacks them, so authored values
 		// take precedence.
-		foreach (EquipmentAttTemplate equipmentAttTemplate2 in equipmentAttTemplateList)
+		foreach (EquipmentAttTemplate mandatoryAttTemplate in equipmentAttTemplateList)
 		{
-			if (equipmentAttTemplate2.IsMandatoryAtt && equipmentAttTemplate2.IsSupport(equipment._type) && !IsRepeat(equipment, equipmentAttTemplate2))
+			if (mandatoryAttTemplate.IsMandatoryAtt && mandatoryAttTemplate.IsSupport(equipment._type) && !IsRepeat(equipment, mandatoryAttTemplate))
 			{
-				EquipmentAtt equipmentAtt2 = equipmentAttTemplate2.Generator(equipment._level, equipment._star, equipment._type, equipment._quality);
-				equipmentAttTemplate2.FillEquipmentAtt(equipmentAtt2, GetForgeRatio(equipment._forgeLevel));
-				equipment._equipmentAttList.Add(equipmentAtt2);
+				EquipmentAtt mandatoryAtt = mandatoryAttTemplate.Generator(equipment._level, equipment._star, equipment._type, equipment._quality);
+				mandatoryAttTemplate.FillEquipmentAtt(mandatoryAtt, GetForgeRatio(equipment._forgeLevel));
+				equipment._equipmentAttList.Add(mandatoryAtt);
 			}
 		}
 		equipment._equipmentAttList.Sort(delegate (EquipmentAtt c1, EquipmentAtt c2)
 		{
 			return (c1._type >= c2._type) ? 1 : (-1);
 		});
-		if (component._setId > 0)
+		if (fixedEquipment._setId > 0)
 		{
 			equipment._style = Equipment.EquipmentStyle.Set;
-			GameObject gameObject = FixedEquipmentDB.Instance.FindBySetId(component._setId);
-			if (gameObject != null)
+			GameObject setObj = FixedEquipmentDB.Instance.FindBySetId(fixedEquipment._setId);
+			if (setObj != null)
 			{
-				equipment._setId = component._setId;
-				SetEquipmentAtt[] componentsInChildren2 = gameObject.GetComponentsInChildren<SetEquipmentAtt>(true);
-				for (int l = 0; l < componentsInChildren2.Length; l++)
+				equipment._setId = fixedEquipment._setId;
+				SetEquipmentAtt[] setAtts = setObj.GetComponentsInChildren<SetEquipmentAtt>(true);
+				for (int l = 0; l < setAtts.Length; l++)
 				{
-					EquipmentAttTemplate equipmentAttTemplate3 = FindEquipmentAttTemplate(componentsInChildren2[l]._type);
-					EquipmentAtt equipmentAtt3 = null;
-					if (componentsInChildren2[l]._value > 0f)
+					EquipmentAttTemplate setAttTemplate = FindEquipmentAttTemplate(setAtts[l]._type);
+					EquipmentAtt setAtt = null;
+					if (setAtts[l]._value > 0f)
 					{
-						equipmentAtt3 = new EquipmentAtt();
-						equipmentAtt3._type = componentsInChildren2[l]._type;
-						equipmentAtt3._value = componentsInChildren2[l]._value;
+						setAtt = new EquipmentAtt();
+						setAtt._type = setAtts[l]._type;
+						setAtt._value = setAtts[l]._value;
 					}
 					else
 					{
-						equipmentAtt3 = equipmentAttTemplate3.Generator(equipment._level, equipment._star, equipment._type, equipment._quality);
+						setAtt = setAttTemplate.Generator(equipment._level, equipment._star, equipment._type, equipment._quality);
 					}
-					equipmentAttTemplate3.FillEquipmentAtt(equipmentAtt3, GetForgeRatio(equipment._forgeLevel));
+					setAttTemplate.FillEquipmentAtt(setAtt, GetForgeRatio(equipment._forgeLevel));
 					// _requireCount is set after filling, and a value above 0 marks this as a set
 					// bonus that the set pass in CalculationBasicAttribute handles.
-					equipmentAtt3._requireCount = componentsInChildren2[l]._requireCount;
-					equipment._equipmentAttList.Add(equipmentAtt3);
+					setAtt._requireCount = setAtts[l]._requireCount;
+					equipment._equipmentAttList.Add(setAtt);
 				}
 			}
 		}
@@ -946,14 +946,14 @@ public class EquipmentGenerator
 		{
 			equipment._style = Equipment.EquipmentStyle.Unique;
 		}
-		equipment._descname = GetDescNamePrefix(equipment) + component.GetDescName();
-		if (component._price == 0)
+		equipment._descname = GetDescNamePrefix(equipment) + fixedEquipment.GetDescName();
+		if (fixedEquipment._price == 0)
 		{
 			GeneratorPrice(equipment);
 		}
 		else
 		{
-			equipment._price = component._price;
+			equipment._price = fixedEquipment._price;
 		}
 		GeneratorSlot(equipment);
 		GeneratorGs(equipment);
@@ -963,10 +963,10 @@ public class EquipmentGenerator
 	public Equipment GeneratorFixedEquipmentById(int id, int equipmentLevel, bool diamond = false)
 	{
 		equipmentLevel = Mathf.Min(DataControl.Instance._maxEquipLevel, Mathf.Max(1, equipmentLevel));
-		GameObject gameObject = FixedEquipmentDB.Instance.FindById(id);
-		if (gameObject != null)
+		GameObject fixedEquipmentObj = FixedEquipmentDB.Instance.FindById(id);
+		if (fixedEquipmentObj != null)
 		{
-			Equipment equipment = GeneratorFixedEquipment(gameObject, equipmentLevel, GeneratorQuality(diamond));
+			Equipment equipment = GeneratorFixedEquipment(fixedEquipmentObj, equipmentLevel, GeneratorQuality(diamond));
 			return equipment;
 		}
 		return null;
@@ -1030,39 +1030,39 @@ public class EquipmentGenerator
 
 	private void test(int count, int level, int mf)
 	{
-		string text = "装备等级: " + level + "  mf值: " + mf + "  生成个数: " + count + "\n\n";
+		string output = "装备等级: " + level + "  mf值: " + mf + "  生成个数: " + count + "\n\n";
 		for (int i = 0; i < count; i++)
 		{
 			Equipment equipment = GeneratorWithStar(level, 20, false);
-			string text2 = "装备星级： " + equipment._star;
-			text2 = text2 + "  \t装备名称： " + equipment._descname;
-			text2 += "  \n装备属性：\n";
+			string entry = "装备星级： " + equipment._star;
+			entry = entry + "  \t装备名称： " + equipment._descname;
+			entry += "  \n装备属性：\n";
 			for (int j = 0; j < equipment._equipmentAttList.Count; j++)
 			{
 				EquipmentAtt equipmentAtt = equipment._equipmentAttList[j];
-				text2 += equipmentAtt._attFullDesc;
-				text2 += "\n";
+				entry += equipmentAtt._attFullDesc;
+				entry += "\n";
 			}
-			text = text + text2 + "\n\n";
+			output = output + entry + "\n\n";
 		}
-		Debug.Log(text);
+		Debug.Log(output);
 	}
 
 	private void printequip(Equipment equipment)
 	{
-		string empty = string.Empty;
-		string text = "装备星级： " + equipment._star;
-		text = text + "  \t装备质量： " + equipment._quality;
-		text = text + "  \t装备等级： " + equipment._level;
-		text = text + "  \t装备名称： " + equipment._descname;
-		text += "  \n装备属性：\n";
+		string output = string.Empty;
+		string entry = "装备星级： " + equipment._star;
+		entry = entry + "  \t装备质量： " + equipment._quality;
+		entry = entry + "  \t装备等级： " + equipment._level;
+		entry = entry + "  \t装备名称： " + equipment._descname;
+		entry += "  \n装备属性：\n";
 		for (int i = 0; i < equipment._equipmentAttList.Count; i++)
 		{
 			EquipmentAtt equipmentAtt = equipment._equipmentAttList[i];
-			text += equipmentAtt._attFullDesc;
-			text += "\n";
+			entry += equipmentAtt._attFullDesc;
+			entry += "\n";
 		}
-		empty = empty + text + "\n\n";
-		Debug.Log(empty);
+		output = output + entry + "\n\n";
+		Debug.Log(output);
 	}
 }
