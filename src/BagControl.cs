@@ -89,12 +89,12 @@ public class BagControl : MonoBehaviour
 		{
 			for (int j = 0; j < _slot_width_count; j++)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(_slot_obj);
-				gameObject.transform.parent = _slot_parent;
+				GameObject slot = UnityEngine.Object.Instantiate(_slot_obj);
+				slot.transform.parent = _slot_parent;
 				// Centres the 9x5 grid of 100-unit cells on the parent: column 0 sits at x = 50 -
 				// 450 = -400 and row 0 at y = 250.
-				gameObject.transform.localPosition = new Vector3((float)(50 - 100 * _slot_width_count / 2 + j * 100), (float)(100 * _slot_height_count / 2 - i * 100), 0f);
-				gameObject.transform.localScale = Vector3.one;
+				slot.transform.localPosition = new Vector3((float)(50 - 100 * _slot_width_count / 2 + j * 100), (float)(100 * _slot_height_count / 2 - i * 100), 0f);
+				slot.transform.localScale = Vector3.one;
 			}
 		}
 	}
@@ -126,7 +126,7 @@ public class BagControl : MonoBehaviour
 			Utils.Instance.ShowTip(Localization.Get("tip_max_bag"), 0f);
 			return false;
 		}
-		Vector2 vector = new Vector2();
+		Vector2 position = new Vector2();
 		if (pos == -1)
 		{
 			// A stackable item merges into the first same-type stack found in dictionary order,
@@ -137,11 +137,11 @@ public class BagControl : MonoBehaviour
 				{
 					if (IsSameConsumeItem(item.Value.GetItem(), itemBase))
 					{
-						vector = item.Key;
+						position = item.Key;
 						item.Value.AddItemCount((int)((ConsumeItem)itemBase)._count);
 						if (!load_or_change)
 						{
-							DataControl.Instance.SaveBag((vector.x * (float)_slot_width_count + vector.y).ToString("f0"), item.Value.GetItem());
+							DataControl.Instance.SaveBag((position.x * (float)_slot_width_count + position.y).ToString("f0"), item.Value.GetItem());
 						}
 						return true;
 					}
@@ -153,20 +153,20 @@ public class BagControl : MonoBehaviour
 			{
 				for (int j = 0; j < _slot_width_count; j++)
 				{
-					Vector2 vector2 = new Vector2(i, j);
-					if (!_items.ContainsKey(vector2))
+					Vector2 cell = new Vector2(i, j);
+					if (!_items.ContainsKey(cell))
 					{
-						vector = new Vector2(i, j);
+						position = new Vector2(i, j);
 						pos = i * _slot_width_count + j;
 						break;
 					}
-					if (IsSameConsumeItem(_items[vector2].GetItem(), itemBase))
+					if (IsSameConsumeItem(_items[cell].GetItem(), itemBase))
 					{
-						vector = new Vector2(i, j);
-						_items[vector2].AddItemCount((int)((ConsumeItem)itemBase)._count);
+						position = new Vector2(i, j);
+						_items[cell].AddItemCount((int)((ConsumeItem)itemBase)._count);
 						if (!load_or_change)
 						{
-							DataControl.Instance.SaveBag((vector.x * (float)_slot_width_count + vector.y).ToString("f0"), _items[vector2].GetItem());
+							DataControl.Instance.SaveBag((position.x * (float)_slot_width_count + position.y).ToString("f0"), _items[cell].GetItem());
 						}
 						return true;
 					}
@@ -181,25 +181,25 @@ public class BagControl : MonoBehaviour
 		{
 			// An explicit pos is decoded the same way it is saved, e.g. pos 56 gives row 6, column
 			// 2.
-			vector = new Vector2((float)(pos / _slot_width_count), (float)(pos % _slot_width_count));
+			position = new Vector2((float)(pos / _slot_width_count), (float)(pos % _slot_width_count));
 		}
-		if (_items.ContainsKey(vector))
+		if (_items.ContainsKey(position))
 		{
 			Utils.Instance.ShowTip(Localization.Get("tip_equip_repeat"), 0f);
 			return false;
 		}
-		GameObject obj = UnityEngine.Object.Instantiate(_item_obj);
-		BagItemControl component = obj.GetComponent<BagItemControl>();
-		component.Setup(itemBase, EquipmentItemControl.EquipmentItemShowType.Sell);
-		obj.transform.parent = _item_parent;
+		GameObject itemObject = UnityEngine.Object.Instantiate(_item_obj);
+		BagItemControl bagItem = itemObject.GetComponent<BagItemControl>();
+		bagItem.Setup(itemBase, EquipmentItemControl.EquipmentItemShowType.Sell);
+		itemObject.transform.parent = _item_parent;
 		// Local y only goes down with the global row. Later pages reach view because SetBagIndex
 		// moves _item_parent up.
-		obj.transform.localPosition = new Vector3(50f - 100 * _slot_width_count / 2 + vector.y * 100f, 100 * _slot_height_count / 2 - vector.x * 100f, 0f);
-		obj.transform.localScale = Vector3.one;
-		_items.Add(vector, component);
+		itemObject.transform.localPosition = new Vector3(50f - 100 * _slot_width_count / 2 + position.y * 100f, 100 * _slot_height_count / 2 - position.x * 100f, 0f);
+		itemObject.transform.localScale = Vector3.one;
+		_items.Add(position, bagItem);
 		if (!load_or_change)
 		{
-			DataControl.Instance.SaveBag((vector.x * (float)_slot_width_count + vector.y).ToString("f0"), itemBase);
+			DataControl.Instance.SaveBag((position.x * (float)_slot_width_count + position.y).ToString("f0"), itemBase);
 		}
 		// The first awakening material to enter the bag unlocks hero awakening, including items
 		// added on load or during sort.
@@ -459,7 +459,7 @@ public class BagControl : MonoBehaviour
 
 	public int GetConsumeItemCount(ConsumeItem.ConsumeItemType type)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<Vector2, BagItemControl> item in _items)
 		{
 			ConsumeItem consumeItem = item.Value.GetItem() as ConsumeItem;
@@ -469,15 +469,15 @@ public class BagControl : MonoBehaviour
 			{
 				if (consumeItem._overlap)
 				{
-					num += (int)consumeItem._count;
+					count += (int)consumeItem._count;
 				}
 				else
 				{
-					num++;
+					count++;
 				}
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -585,10 +585,10 @@ public class BagControl : MonoBehaviour
 		{
 			if (item.Value.GetItem() != null)
 			{
-				ItemBase item2 = item.Value.GetItem();
-				if (item2 is Equipment && (int)((Equipment)item2)._star == star && !item2._locked)
+				ItemBase cellItem = item.Value.GetItem();
+				if (cellItem is Equipment && (int)((Equipment)cellItem)._star == star && !cellItem._locked)
 				{
-					float equipmentSellMaterial = Economicystem.GetEquipmentSellMaterial(item2 as Equipment);
+					float equipmentSellMaterial = Economicystem.GetEquipmentSellMaterial(cellItem as Equipment);
 					if (PetManager.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.TaiJia) > 0f)
 					{
 						equipmentSellMaterial += equipmentSellMaterial * PetManager.Instance.GetPetSkillCurrentValue(PetSkill.SkillType.TaiJia) / 100f;
@@ -600,9 +600,9 @@ public class BagControl : MonoBehaviour
 				}
 			}
 		}
-		foreach (Vector2 item3 in list)
+		foreach (Vector2 position in list)
 		{
-			_items.Remove(item3);
+			_items.Remove(position);
 		}
 		OnCloseBatSell();
 	}
@@ -623,9 +623,9 @@ public class BagControl : MonoBehaviour
 		list.Sort((ItemBase c1, ItemBase c2) => (!(GetItemValue(c1) > GetItemValue(c2))) ? 1 : (-1));
 		_items.Clear();
 		DataControl.Instance.ClearBag();
-		foreach (ItemBase item2 in list)
+		foreach (ItemBase sortedItem in list)
 		{
-			AddItem(item2, -1, false);
+			AddItem(sortedItem, -1, false);
 		}
 	}
 
@@ -636,19 +636,19 @@ public class BagControl : MonoBehaviour
 	/// </summary>
 	private int GetItemValue(ItemBase i)
 	{
-		int num = 0;
+		int value = 0;
 		if (i is ConsumeItem)
 		{
-			num += 1000000;
-			num += (int)((ConsumeItem)i)._type;
+			value += 1000000;
+			value += (int)((ConsumeItem)i)._type;
 		}
 		else if (i is Equipment)
 		{
-			num += 100000 * (int)((Equipment)i)._star;
-			num += 1000 * ((int)((Equipment)i)._level + (int)((Equipment)i)._forgeLevel);
-			num += (int)((Equipment)i)._type;
+			value += 100000 * (int)((Equipment)i)._star;
+			value += 1000 * ((int)((Equipment)i)._level + (int)((Equipment)i)._forgeLevel);
+			value += (int)((Equipment)i)._type;
 		}
-		return num;
+		return value;
 	}
 
 	public void SetBagIndex(int index)
@@ -679,7 +679,7 @@ public class BagControl : MonoBehaviour
 			{
 				// Returns the same slot index used for saving, or -1 when the item is not in the
 				// bag.
-				return (int)((float)(_slot_width_count * item.Key.x) + item.Key.y);
+				return (int)(_slot_width_count * item.Key.x + item.Key.y);
 			}
 		}
 		return -1;
@@ -741,15 +741,15 @@ public class BagControl : MonoBehaviour
 
 	public int GetDaKongQiCount()
 	{
-		int num = 0;
+		int count = 0;
 		foreach (KeyValuePair<Vector2, BagItemControl> item in _items)
 		{
 			if (item.Value.GetItem() is ConsumeItem && (item.Value.GetItem() as ConsumeItem)._type == ConsumeItem.ConsumeItemType.DaKongQi)
 			{
-				num += (int)(item.Value.GetItem() as ConsumeItem)._count;
+				count += (int)(item.Value.GetItem() as ConsumeItem)._count;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public bool ConsumeDaKongQi()
