@@ -371,7 +371,7 @@ public class SinglePetControl : MonoBehaviour {
         {
             // Reference comparison, so the source pet itself is excluded even if another pet would
             // compare equal.
-            if ((object)pet != _cur_merge_pet && pet.Star == star)
+            if (pet != _cur_merge_pet && pet.Star == star)
                 result.Add(pet);
         }
 
@@ -387,7 +387,7 @@ public class SinglePetControl : MonoBehaviour {
         List<Pet> pet_list = PetManager.Instance.GetPetList();
         foreach (Pet pet in pet_list)
         {
-            if ((object)pet != _cur_merge_pet && pet.Star == 5)
+            if (pet != _cur_merge_pet && pet.Star == 5)
                 result.Add(pet);
         }
         return result;

@@ -1564,27 +1564,27 @@
                 // last for melee cells only.
                 if (tauntSelf != null)
                 {
-                    int num = res.Count;
+                    int count = res.Count;
                     res.Clear();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < count; i++)
                     {
                         res.Add(tauntSelf);
                     }
                 }
                 else if (baoleiTauntSelf != null && baoleiTauntSelf._charAttribute.Baolei_taunt_percent > UnityEngine.Random.Range(0, 100))
                 {
-                    int num = res.Count;
+                    int count = res.Count;
                     res.Clear();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < count; i++)
                     {
                         res.Add(baoleiTauntSelf);
                     }
                 }
                 else if (cell._damageDis == SkillCell.DamageDistance.Melee && summonTauntSelf != null)
                 {
-                    int num = res.Count;
+                    int count = res.Count;
                     res.Clear();
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < count; i++)
                     {
                         res.Add(summonTauntSelf);
                     }
