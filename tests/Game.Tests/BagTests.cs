@@ -1,4 +1,5 @@
-// The bag and the equipment jobs (the bag, equipping, forging, sockets and gems), played through the player, and the rules they rest on: sell prices and forge costs and ratios.
+// The bag and the equipment jobs (the bag, equipping, forging, sockets and gems), played through the player, and the
+// rules they rest on: sell prices and forge costs and ratios.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

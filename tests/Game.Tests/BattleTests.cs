@@ -1,4 +1,5 @@
-// The battle jobs and the turn loop BattleControl.DoBattle, played through the player: the first enemy of Map1 stands at tile (2,5), the gambler at (8,3); then the rules they rest on.
+// The battle jobs and the turn loop BattleControl.DoBattle, played through the player: the first enemy of Map1 stands
+// at tile (2,5), the gambler at (8,3); then the rules they rest on.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

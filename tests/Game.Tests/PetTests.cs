@@ -1,4 +1,5 @@
-// Pets (choose, release, feed, lock, merge, reset a skill) and a pet's level-up and star caps, played through the player. PetItemControl#n is the n-th pet of the dialog's list.
+// Pets (choose, release, feed, lock, merge, reset a skill) and a pet's level-up and star caps, played through the
+// player. PetItemControl#n is the n-th pet of the dialog's list.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

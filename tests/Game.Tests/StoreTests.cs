@@ -1,6 +1,6 @@
-// The store: heroes and consumables bought with diamonds, the refusal when short, and the hero
-// skill preview, played through the player. StoreItemHero#0-3 sell heroes 4, 6, 7 and 8; TutorialMenuItemControl#0-2 are the
-// store's hero, item and diamond tabs.
+// The store: heroes and consumables bought with diamonds, the refusal when short, and the hero skill preview, played
+// through the player. StoreItemHero#0-3 sell heroes 4, 6, 7 and 8; TutorialMenuItemControl#0-2 are the store's hero,
+// item and diamond tabs.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
